@@ -1,0 +1,33 @@
+using System.Data.SqlTypes;
+
+namespace TALDAVEL.Framework.AE.GaussCalculate
+{
+    public class SphCGCS2000Glod : GaussPrjBaseGold
+    {
+        public SphCGCS2000Glod()
+        {
+            aRadius = 6378137.0M;
+            bRadius = 6356752.31414036M;
+            ParaAF = 0.0033528106811823189354341461m;
+            ParaE1 = 0.0066943800229M;
+            ParaE2 = 0.00673949677548M;
+
+            this.Initialization();
+        }
+
+        public void Initialization()
+        {
+            decimal para_e1 = this.ParaE1;
+            this.ParamA = 1 + (0.5M * para_e1) + (0.375M * para_e1 * para_e1) + (0.3125M * para_e1 * para_e1 * para_e1) + (0.2734375M * para_e1 * para_e1 * para_e1 * para_e1);
+            this.ParamB = (0.1666666666666666666666666667m * para_e1) + (0.1875M * para_e1 * para_e1) + (0.1875M * para_e1 * para_e1 * para_e1) + (0.1822916666666666666666666667m * para_e1 * para_e1 * para_e1 * para_e1);
+            this.ParamC = (0.0375M * para_e1 * para_e1) + (0.0625M * para_e1 * para_e1 * para_e1) + (0.078125M * para_e1 * para_e1 * para_e1 * para_e1);
+            this.ParamD = (0.0089285714285714285714285714m * para_e1 * para_e1 * para_e1) + (0.01953125M * para_e1 * para_e1 * para_e1 * para_e1);
+            this.ParamE = (0.0021701388888888888888888889m * para_e1 * para_e1 * para_e1 * para_e1);
+            this.k0 = 0.000000157048761144159m;
+            this.k1 = 0.00505250178820567m;
+            this.k2 = 0.0000298472900956587m;
+            this.k3 = 0.000000241626669230084m;
+            this.k4 = 0.00000000222241238938534m;
+        }
+    }
+}
