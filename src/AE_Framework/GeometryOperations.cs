@@ -222,7 +222,7 @@ namespace TALDAVEL.Framework.AE
                 try
                 {
                     bufferGeo = bufferCon.Buffer(curGeo, i);//创建缓冲区
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(bufferCon);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(bufferCon);
                     return bufferGeo;
                 }
                 catch (Exception ep)

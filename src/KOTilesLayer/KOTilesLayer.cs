@@ -463,7 +463,7 @@ namespace TALDAVEL.Framework.AE
             }
             finally
             {
-                Marshal.FinalReleaseComObject(io);
+                ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(io);
             }
         }
         public void Save(IStream pstm, int fClearDirty)
@@ -477,7 +477,7 @@ namespace TALDAVEL.Framework.AE
             }
             finally
             {
-                Marshal.FinalReleaseComObject(io);
+                ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(io);
             }
         }
         public IEnvelope Extent

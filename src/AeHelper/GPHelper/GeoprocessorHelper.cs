@@ -14,7 +14,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.IO;
 using ESRI.ArcGIS.DataManagementTools;
-using TALDAVEL.Framework.AE.CommonHelper;
 
 namespace TALDAVEL.Framework.AE.GPHelper
 {
@@ -312,7 +311,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
             {
                 if (outPutQueryFilter != null)
                 {
-                    Marshal.ReleaseComObject(outPutQueryFilter);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(outPutQueryFilter);
                 }
             }
         }
@@ -687,7 +686,33 @@ namespace TALDAVEL.Framework.AE.GPHelper
 
         public static IFeatureLayer ExcuteInGDB(string gptype, GPParamClass paramClass, string outPath, bool isGetOutFeatureClass = false)
         {
-            return null;
+            IFeatureLayer layer = null;
+            EnumGPType type;
+            if (!System.Enum.TryParse(gptype, true, out type)) type = EnumGPType.Default;
+            paramClass.OutFeatureClassPath = outPath;
+            paramClass.IsGetOutPutFeature = isGetOutFeatureClass;
+            switch (type)
+            {
+                case EnumGPType.Dissolve: DissolveAnalysis(paramClass, ref layer); break;
+                case EnumGPType.Union: UnionAnalysis(paramClass, ref layer); break;
+                case EnumGPType.FcToFc:
+                    paramClass.OutFeatureClassPath = Path.GetDirectoryName(outPath);
+                    paramClass.FcName = Path.GetFileName(outPath);
+                    FeatureClassToFeatureClass(paramClass, ref layer); break;
+                case EnumGPType.Intersect: IntersectAnalysis(paramClass, ref layer); break;
+                case EnumGPType.Erase: EraseAnalysis(paramClass, ref layer); break;
+                case EnumGPType.PolygonToLine: PolygonToLine(paramClass, ref layer); break;
+                case EnumGPType.UnsplitLine: UnsplitLine(paramClass, ref layer); break;
+                case EnumGPType.SelectLayerByLocation: SelectLayerByLocationAnalysis(paramClass, ref layer); break;
+                case EnumGPType.SelectLayerByAttribute:
+                    SelectLayerByAttributeAnalysis(paramClass);
+                    if (isGetOutFeatureClass) layer = paramClass.FirstFeatureLayer2 ?? paramClass.FirstFeatureLayer;
+                    break;
+                case EnumGPType.MultipartToSinglePath: MultipartToSinglePath(paramClass, ref layer); break;
+                case EnumGPType.SpatialJoin: SpatialJoinAnalysis(paramClass, ref layer); break;
+                default: throw new Exception("不支持的地理处理工具：" + gptype);
+            }
+            return layer;
         }
 
         /// <summary>
@@ -2281,7 +2306,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
             {
                 if (outPutQueryFilter != null)
                 {
-                    Marshal.ReleaseComObject(outPutQueryFilter);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(outPutQueryFilter);
                 }
             }
         }

@@ -57,7 +57,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                 decimal area = 0;
                 decimal sigarea = 0;
                 ISpatialReference PointsSref = pGeometry.SpatialReference;
-                if (PointsSref == null || PointsSref is IUnknownCoordinateSystem || PointsSref.Name.ToUpper() == "UNKNOWN" || PointsSref is IGeographicCoordinateSystem)
+                if (PointsSref == null || PointsSref is IUnknownCoordinateSystem || PointsSref.Name.ToUpper() == "UNKNOWN")
                 {
                     return -1;
                 }
@@ -140,7 +140,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
             _x2d = TransDegreeToArc(_x2d / 3600);
             _y2d = TransDegreeToArc(_y2d / 3600);
 
-            return TrapeziaArea(_x1d, _y1d, _x2d, _y2d);
+            return TrapeziaArea(_y1d, _x1d, _y2d, _x2d);
         }
 
         /// <summary>
@@ -155,10 +155,10 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
             decimal[] DQJF = new decimal[5];
             decimal bx = Convert.ToDecimal(Math.Cos(Convert.ToDouble(Bm)));
             DQJF[0] = ParamA * bx * Convert.ToDecimal(Math.Sin(Convert.ToDouble(DB)));
-            DQJF[1] = ParamB * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)30 / 100 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)30 / 100 * Bm)));
-            DQJF[2] = ParamC * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)50 / 100 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)50 / 100 * Bm)));
-            DQJF[3] = ParamD * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)70 / 100 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)70 / 100 * Bm)));
-            DQJF[4] = ParamE * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)90 / 100 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)90 / 100 * Bm)));
+            DQJF[1] = ParamB * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)3 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)3 * Bm)));
+            DQJF[2] = ParamC * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)5 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)5 * Bm)));
+            DQJF[3] = ParamD * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)7 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)7 * Bm)));
+            DQJF[4] = ParamE * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)9 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)9 * Bm)));
             return 2 * bRadius * bRadius * DL * (DQJF[0] - DQJF[1] + DQJF[2] - DQJF[3] + DQJF[4]);
         }
         #endregion
@@ -221,11 +221,11 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
             decimal[] DQJF = new decimal[5];
             decimal bx = Convert.ToDecimal(Math.Cos(Convert.ToDouble(Bm)));
             DQJF[0] = ParamA * bx * Convert.ToDecimal(Math.Sin(Convert.ToDouble(DB)));
-            DQJF[1] = ParamB * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)30 / 100 * DB))) *
-                      Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)30 / 100 * Bm)));
-            DQJF[2] = ParamC * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)50 / 100 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)50 / 100 * Bm)));
-            DQJF[3] = ParamD * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)70 / 100 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)70 / 100 * Bm)));
-            DQJF[4] = ParamE * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)90 / 100 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)90 / 100 * Bm)));
+            DQJF[1] = ParamB * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)3 * DB))) *
+                      Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)3 * Bm)));
+            DQJF[2] = ParamC * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)5 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)5 * Bm)));
+            DQJF[3] = ParamD * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)7 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)7 * Bm)));
+            DQJF[4] = ParamE * Convert.ToDecimal(Math.Sin(Convert.ToDouble((decimal)9 * DB))) * Convert.ToDecimal(Math.Cos(Convert.ToDouble((decimal)9 * Bm)));
 
             return (4 * bRadius * bRadius * DL * Pi / 21600) * (DQJF[0] - DQJF[1] + DQJF[2] - DQJF[3] + DQJF[4]);
         }

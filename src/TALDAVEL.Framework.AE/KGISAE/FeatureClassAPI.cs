@@ -64,7 +64,7 @@ namespace TALDAVEL.Framework.AE
             {
                 if (FeatureClass != null)
                 {
-                    Marshal.ReleaseComObject(FeatureClass);
+                    ComReleaser.ReleaseCOMObject(FeatureClass);
                 }
                 return true;
             }
@@ -102,7 +102,7 @@ namespace TALDAVEL.Framework.AE
 
                         pFeature = fCursor.NextFeature();
                     }
-                    Marshal.ReleaseComObject(fCursor);
+                    ComReleaser.ReleaseCOMObject(fCursor);
                 }
 
                 return _Result;
@@ -142,7 +142,7 @@ namespace TALDAVEL.Framework.AE
 
                         pFeature = fCursor.NextFeature();
                     }
-                    Marshal.ReleaseComObject(fCursor);
+                    ComReleaser.ReleaseCOMObject(fCursor);
                 }
 
                 return _Result;
@@ -225,7 +225,7 @@ namespace TALDAVEL.Framework.AE
                             pResult.Columns.Add(_Column);
                         }
 
-                        Marshal.ReleaseComObject(pField);
+                        ComReleaser.ReleaseCOMObject(pField);
                     }
                     IFeatureCursor fCursor = FeatureClass.Search(pQueryFilter, false);//采用快速搜索方式
                     IFeature pFeature = null;
@@ -275,7 +275,7 @@ namespace TALDAVEL.Framework.AE
 
                         }
                     }
-                    Marshal.ReleaseComObject(fCursor);
+                    ComReleaser.ReleaseCOMObject(fCursor);
                 }
 
                 return _Result;
@@ -377,7 +377,7 @@ namespace TALDAVEL.Framework.AE
                     bufferCursor = FeatureClass.Insert(true);
                     var index1 = bufferCursor.InsertFeature(_FeatureBuffer);
                     bufferCursor.Flush();
-                    Marshal.ReleaseComObject(_FeatureBuffer);
+                    ComReleaser.ReleaseCOMObject(_FeatureBuffer);
                     _Result = FeatureClass.GetFeature(Convert.ToInt32(index1));
                 }
                 return _Result;
@@ -390,7 +390,7 @@ namespace TALDAVEL.Framework.AE
             {
                 if (bufferCursor != null)
                 {
-                    Marshal.ReleaseComObject(bufferCursor);
+                    ComReleaser.ReleaseCOMObject(bufferCursor);
                 }
             }
         }
@@ -442,7 +442,7 @@ namespace TALDAVEL.Framework.AE
             {
                 if (bufferCursor != null)
                 {
-                    Marshal.ReleaseComObject(bufferCursor);
+                    ComReleaser.ReleaseCOMObject(bufferCursor);
                 }
             }
         }

@@ -274,7 +274,7 @@ namespace TALDAVEL.Framework.AE
             finally
             {
                 if (pGeo != null)
-                    Marshal.ReleaseComObject(pGeo);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(pGeo);
             }
         }
         #endregion
@@ -326,7 +326,7 @@ namespace TALDAVEL.Framework.AE
             finally
             {
                 if (pGeo != null)
-                    Marshal.ReleaseComObject(pGeo);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(pGeo);
             }
         }
         #endregion
@@ -377,15 +377,15 @@ namespace TALDAVEL.Framework.AE
         public static double GetInterArea(IGeometry pGeo1, IGeometry pGeo2)
         {
             IGeometry pSingle = InterSect(pGeo1, pGeo2);
-            Marshal.ReleaseComObject(pGeo1);
-            Marshal.ReleaseComObject(pGeo2);
+            ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(pGeo1);
+            ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(pGeo2);
             if (pSingle == null || pSingle.IsEmpty)
                 return 0;
             IArea area = pSingle as IArea;
             if (area == null || area.Area < 1)
                 return 0;
             double ret = area.Area;
-            Marshal.ReleaseComObject(pSingle);
+            ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(pSingle);
             return ret;
         }
         #endregion
@@ -783,7 +783,7 @@ namespace TALDAVEL.Framework.AE
                             iFeatures.Add(tempFeature);
                         }
                     }
-                    Marshal.ReleaseComObject(array);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(array);
                 }
             }
             catch (Exception ex)
@@ -817,11 +817,11 @@ namespace TALDAVEL.Framework.AE
                             if (tempGeo != null && !tempGeo.IsEmpty)
                             {
                                 iFeatures.Add(tempFeature);
-                                Marshal.ReleaseComObject(tempGeo);
+                                ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(tempGeo);
                             }
                         }
                     }
-                    Marshal.ReleaseComObject(array);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(array);
                 }
             }
             catch (Exception ex)

@@ -513,7 +513,7 @@ namespace TALDAVEL.Framework.AE
                 pDataSet = enumDs.Next();
             }
 
-            Marshal.ReleaseComObject(enumDs);
+            ComReleaser.ReleaseCOMObject(enumDs);
 
             return ds;
         }
@@ -747,7 +747,7 @@ namespace TALDAVEL.Framework.AE
         /// <returns></returns>
         public static bool ExistFeatureClass(string featureClassName, IWorkspace CurrentWorkspace)
         {
-            return false;
+            return new WorkspaceAPI(CurrentWorkspace).ExistFeatureClass(featureClassName);
         }
 
         /// <summary>
@@ -771,7 +771,7 @@ namespace TALDAVEL.Framework.AE
                 throw new Exception("未找到压缩后的数据库！");
             File.Copy(destFileName, mdbpath, true);
             File.Delete(destFileName);
-            Marshal.ReleaseComObject(engine);
+            ComReleaser.ReleaseCOMObject(engine);
             engine = null;
         }
 
@@ -781,6 +781,7 @@ namespace TALDAVEL.Framework.AE
         /// <param name="DateFile"></param>
         public static void Compact(string mdbPath)
         {
+            CompactAccessDataBaseByWorkspace(null, mdbPath);
         }
 
         /// <summary>
@@ -901,7 +902,7 @@ namespace TALDAVEL.Framework.AE
 
         public static bool SpatialReferenceCompareByWkid(int wkid, ISpatialReference pSpatialReference2)
         {
-            return true;
+            return pSpatialReference2.FactoryCode == wkid;
         }
 
         /// <summary>
@@ -1110,7 +1111,7 @@ namespace TALDAVEL.Framework.AE
             }
             finally
             {
-                Marshal.ReleaseComObject(pWorkspace);
+                ComReleaser.ReleaseCOMObject(pWorkspace);
             }
         }
 
@@ -1169,7 +1170,7 @@ namespace TALDAVEL.Framework.AE
             }
             finally
             {
-                Marshal.ReleaseComObject(workspaceFactory);
+                ComReleaser.ReleaseCOMObject(workspaceFactory);
             }
         }
 

@@ -125,7 +125,7 @@ namespace TALDAVEL.Framework.AE
                     }
                 }
 
-                if (string.IsNullOrWhiteSpace(pStrConnection)||pWorkspaceType== WorkspaceTypeEnum.Unknown)
+                if (string.IsNullOrWhiteSpace(pStrConnection)||pWorkspaceType== WorkspaceTypeEnum.Default)
                 {
                     return;
                 }
@@ -162,7 +162,7 @@ namespace TALDAVEL.Framework.AE
                     }
                 }
 
-                if (string.IsNullOrWhiteSpace(pStrConnection) || pWorkspaceType == WorkspaceTypeEnum.Unknown)
+                if (string.IsNullOrWhiteSpace(pStrConnection) || pWorkspaceType == WorkspaceTypeEnum.Default)
                 {
                     return;
                 }
@@ -423,10 +423,10 @@ namespace TALDAVEL.Framework.AE
             try
             {
                 if (_CurrentWorkspace != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_CurrentWorkspace);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(_CurrentWorkspace);
 
                 if (wsFactory != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(wsFactory);
+                    ESRI.ArcGIS.ADF.ComReleaser.ReleaseCOMObject(wsFactory);
 
                 return true;
             }

@@ -1,0 +1,12 @@
+// Stand-in for ArcGIS Engine: the Union overlay tool (parameters as src/ sets them; run by GPToolRun.Analysis).
+namespace ESRI.ArcGIS.AnalysisTools
+{
+    public class Union : ESRI.ArcGIS.Geoprocessor.GPToolBase
+    {
+        public object in_features { get; set; }
+        public object out_feature_class { get; set; }
+        public object join_attributes { get; set; }
+        public object cluster_tolerance { get; set; }
+        internal override void Run(ESRI.ArcGIS.Geoprocessor.GPToolRun run) { run.RunUnion(this); }
+    }
+}

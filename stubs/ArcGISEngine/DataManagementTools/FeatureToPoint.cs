@@ -1,0 +1,11 @@
+// Stand-in for ArcGIS Engine: the FeatureToPoint geoprocessing tool (parameters as src/ sets them; run by GPToolRun.Conversion).
+namespace ESRI.ArcGIS.DataManagementTools
+{
+    public class FeatureToPoint : ESRI.ArcGIS.Geoprocessor.GPToolBase
+    {
+        public object in_features { get; set; }
+        public object out_feature_class { get; set; }
+        public object point_location { get; set; }
+        internal override void Run(ESRI.ArcGIS.Geoprocessor.GPToolRun run) { run.RunFeatureToPoint(this); }
+    }
+}

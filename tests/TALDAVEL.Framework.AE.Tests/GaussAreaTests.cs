@@ -1,0 +1,50 @@
+using System;
+using ESRI.ArcGIS.Geometry;
+using TALDAVEL.Framework.AE.ExtensionMethod;
+using TALDAVEL.Framework.AE.GaussCalculate;
+using Xunit;
+
+namespace TALDAVEL.Framework.AE.Tests
+{
+    // [A] Gauss-projection ellipsoid areas (issue 2, section 5).
+    public class GaussAreaTests
+    {
+        const string Gcs2000 = "GEOGCS[\"GCS_China_Geodetic_Coordinate_System_2000\",DATUM[\"D_China_2000\",SPHEROID[\"CGCS2000\",6378137.0,298.257222101]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]]";
+        const string Zone39 = "PROJCS[\"CGCS2000_3_Degree_GK_Zone_39\"," + Gcs2000 + ",PROJECTION[\"Gauss_Kruger\"],PARAMETER[\"False_Easting\",39500000.0],PARAMETER[\"False_Northing\",0.0],PARAMETER[\"Central_Meridian\",117.0],PARAMETER[\"Scale_Factor\",1.0],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]";
+        const string Utm10 = "PROJCS[\"NAD_1983_UTM_Zone_10N\",GEOGCS[\"GCS_North_American_1983\",DATUM[\"D_North_American_1983\",SPHEROID[\"GRS_1980\",6378137.0,298.257222101]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]],PROJECTION[\"Transverse_Mercator\"],PARAMETER[\"False_Easting\",500000.0],PARAMETER[\"False_Northing\",0.0],PARAMETER[\"Central_Meridian\",-123.0],PARAMETER[\"Scale_Factor\",0.9996],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]";
+        const double CellArea = 10642393438.71;
+
+        static IPolygon Square(string wkt, double x0, double y0, double size)
+        {
+            IPointCollection pc = new PolygonClass();
+            foreach (var xy in new[] { (x0, y0), (x0, y0 + size), (x0 + size, y0 + size), (x0 + size, y0), (x0, y0) })
+                pc.AddPoint(new PointClass { X = xy.Item1, Y = xy.Item2 });
+            var polygon = (IPolygon)pc;
+            polygon.SpatialReference = wkt == null ? new UnknownCoordinateSystemClass() : GeoDBAPI.CreteSpatialReference(wkt);
+            return polygon;
+        }
+
+        [Fact]
+        public void GetEllipseArea_OneKmSquareAtZone39CentralMeridian_IsOneSquareKm()
+        {
+            Assert.InRange(Square(Zone39, 39500000, 3320000, 1000).GetEllipseArea(), 999999, 1000001);
+        }
+
+        [Fact]
+        public void GeographicOneDegreeCell_GlobAreaAndGoldEllipseArea_MatchExactEllipsoidArea()
+        {
+            var cell = Square(Gcs2000, 117, 30, 1);
+            Assert.InRange(cell.GetEllipseAreaForGlob(), CellArea - 1, CellArea + 1);
+            var ring = (IPointCollection)((IGeometryCollection)cell).get_Geometry(0);
+            var area = (double)Math.Abs(CoordinateFactory.CreateCoordinateGlod().CalcEllipseArea(ring));
+            Assert.InRange(area, CellArea - 1, CellArea + 1);
+        }
+
+        [Fact]
+        public void Refusals_UnknownSystemAndForeignDatum_GiveMinusOne()
+        {
+            Assert.Equal(-1, CoordinateFactory.CreateCoordinate(Spheroid.SphCGCS2000).CalculateTerranArea(Square(null, 0, 0, 10)));
+            Assert.Equal(-1, Square(Utm10, 500000, 3320000, 1000).GetEllipseArea());
+        }
+    }
+}
