@@ -25,10 +25,7 @@ namespace TALDAVEL.Framework.AE.Tests
             api = GeoDBAPI.CreateLocalWorkspace(Path.Combine(dir, "f.gdb"));
         }
 
-        public void Dispose()
-        {
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
+        public void Dispose() { try { Directory.Delete(dir, true); } catch (IOException) { } }
 
         static ISpatialReference Sr() => GeoDBAPI.CreteSpatialReference(4527);
 
@@ -77,18 +74,15 @@ namespace TALDAVEL.Framework.AE.Tests
             IFeature skipped = fc.GetFeature(4);
             Assert.Equal(DBNull.Value, V(skipped, "DLMC"));
             Assert.Equal(DBNull.Value, V(skipped, "AREA"));
-
             IFeatureClassAPI other = api.CreateFeatureClass("Other", Sr(), esriGeometryPolygon);
             other.AddField("DLMC", esriFieldTypeString, "");
             other.AddField("AREA", esriFieldTypeInteger, "");
             other.AddFeature(new List<K_Field> { KF("SHAPE", esriFieldTypeGeometry, Square(0, 0, 10)), KF("DLMC", esriFieldTypeString, "林地"), KF("AREA", esriFieldTypeInteger, 9) });
             IFeature source = other.GetFeature(1);
-
             Assert.True(fc.AddFeature(source));
             IFeature copied = fc.GetFeature(5);
             Assert.Equal(("林地", (object)DBNull.Value), (V(copied, "DLMC"), V(copied, "AREA")));
             Assert.Equal(100, Area(copied.Shape), 6);
-
             IFeature stored = fc.AddFeatureAndReturn(source);
             Assert.Equal(6, stored.OID);
             Assert.Equal("林地", V(fc.GetFeature(6), "DLMC"));
@@ -115,7 +109,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(new[] { 1, 2 }, Oids(fc.SpatialFilterQueryFeatures(overlap)));
             Assert.All(fc.SpatialFilterQueryFeatures(overlap, true), f => Assert.Equal(5000, Area(f.Shape), 6));
             Assert.Equal(new[] { 3 }, Oids(fc.SpatialFilterQueryFeatures(GeoDBAPI.CreateSpatialFilter(Square(250, 0, 100), esriSpatialRelIntersects, "DLMC = '旱地'"))));
-
             Assert.Equal("创建空间过滤器失败！", Assert.Throws<Exception>(() => GeoDBAPI.CreateSpatialFilter(Square(0, 0, 1), esriSpatialRelRelation, "")).Message);
             IGeometry touching = Square(200, 0, 100);
             Assert.Equal(new[] { 2, 3 }, Oids(fc.SpatialFilterQueryFeatures(GeoDBAPI.CreateSpatialFilter(touching, esriSpatialRelIntersects, ""))));
@@ -131,7 +124,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(4, fc.QueryFeaturesToDataTable(null, 0, out DataTable all));
             Assert.Equal(new[] { ("OBJECTID", typeof(int)), ("DLMC", typeof(string)), ("AREA", typeof(double)) }, all.Columns.Cast<DataColumn>().Select(c => (c.ColumnName, c.DataType)));
             Assert.Equal("园地", all.Rows[3]["DLMC"]);
-
             IQueryFilter filter = GeoDBAPI.CreateQueryFilter("DLMC <> '旱地'");
             filter.SubFields = "DLMC";
             Assert.Equal(3, fc.QueryFeaturesToDataTable(filter, 0, out DataTable some, false));
@@ -149,10 +141,8 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.True(fc.UpdateFeature(f));
             Assert.Equal("旱地", V(fc.GetFeature(1), "DLMC"));
             Assert.Equal(2500, Area(fc.GetFeature(1).Shape), 6);
-
             Assert.False(fc.UpdateFeature(Parcels("Other").GetFeature(1)));
             Assert.False(fc.UpdateFeature(null));
-
             Assert.True(fc.DelFeatures(1));
             Assert.Equal(new[] { 2, 3 }, Oids(fc.QueryFeatures(null)));
             Assert.ThrowsAny<Exception>(() => fc.GetFeature(1));
@@ -169,15 +159,12 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.False(fc.AddField(" ", esriFieldTypeString, "x"));
             Assert.True(fc.AddField("CODE", esriFieldTypeInteger, "代码"));
             Assert.Equal("代码", fc.GetFields().Single(k => k.Name == "CODE").AliasName);
-
             Assert.True(fc.DeleteField("BZ"));
             Assert.Equal(-1, fc.FeatureClass.FindField("BZ"));
             Assert.True(fc.DeleteField("NONE"));
-
             Assert.True(fc.RenameFeatureClass("DLTB2"));
             Assert.Same(fc.FeatureClass, api.OpenFeatureClass("DLTB2").FeatureClass);
             Assert.Equal("指定的要素类不存在！", Assert.Throws<Exception>(() => api.OpenFeatureClass("DLTB")).Message);
-
             int indexes = fc.FeatureClass.Indexes.IndexCount;
             fc.AddIndex();
             Assert.Equal(indexes, fc.FeatureClass.Indexes.IndexCount);
@@ -195,7 +182,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.True(source.FcToFc(target.FeatureClass, null, false));
             Assert.Equal(new[] { "旱地", "水田", "水田" }, target.QueryFeatures(null).Select(f => (string)V(f, "MC")).OrderBy(s => s));
             Assert.Equal(30.0, V(target.GetFeature(3), "AREA"));
-
             IFeatureClassAPI cut = api.CreateFeatureClass("Cut", Sr(), esriGeometryPolygon);
             Assert.True(source.FcToFc(cut.FeatureClass, GeoDBAPI.CreateSpatialFilter(Square(50, 0, 100), esriSpatialRelIntersects, null), true));
             Assert.Equal(2, cut.QueryFeatures(null).Count);
@@ -211,7 +197,6 @@ namespace TALDAVEL.Framework.AE.Tests
             fields.AddField(new FieldClass { Name_2 = "NUM", Type_2 = esriFieldTypeInteger });
             api.CreateTable("T", fields);
             ITableAPI table = api.OpenTable("T");
-
             Assert.Equal(1, table.AddRow(new Dictionary<string, object> { { "NAME", "a" }, { "NUM", 1 }, { "NONE", 0 } }));
             var rows = new DataTable();
             rows.Columns.Add("NAME");
@@ -220,7 +205,6 @@ namespace TALDAVEL.Framework.AE.Tests
             rows.Rows.Add("b", 2, "x");
             rows.Rows.Add("c", 3, "y");
             Assert.Equal(2, table.AddRows(rows));
-
             DataTable data = table.GetData("NUM > 1");
             Assert.Equal(new[] { "OBJECTID", "NAME", "NUM" }, data.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(new[] { "b", "c" }, data.Rows.Cast<DataRow>().Select(r => (string)r["NAME"]));
@@ -251,10 +235,8 @@ namespace TALDAVEL.Framework.AE.Tests
             List<IGeometry> lines = FeatureAPI.FeatureToLine(first);
             Assert.Single(lines);
             Assert.Equal(400, ((IPolyline)lines[0]).Length, 6);
-
             IFeature copy = FeatureAPI.FeatureCopy(first, new List<string> { "DLMC" });
             Assert.Equal((DBNull.Value, (object)5.0), (V(copy, "DLMC"), V(copy, "AREA")));
-
             Assert.Same(first, FeatureAPI.MergeFeature(new List<IFeature> { first }));
             IFeature merged = FeatureAPI.MergeFeature(new List<IFeature> { first, second });
             Assert.Equal(20000, Area(merged.Shape), 6);
@@ -272,7 +254,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(2, parts.Count);
             Assert.All(parts, p => { Assert.Equal(5000, Area(p.Shape), 6); Assert.Equal("水田", V(p, "DLMC")); });
             Assert.Equal(new[] { third }, FeatureAPI.SplitFeature(third, cutter));
-
             List<IFeature> all = FeatureAPI.SplitFeature(new List<IFeature> { first, third }, cutter, out List<IFeature> splited);
             Assert.Equal(3, all.Count);
             Assert.Equal(new[] { first }, splited);
@@ -287,7 +268,6 @@ namespace TALDAVEL.Framework.AE.Tests
             List<IFeature> ponds = fc.QueryFeatures(GeoDBAPI.CreateQueryFilter("DLMC = '坑塘'"));
             Assert.Equal(2, ponds.Count);
             Assert.All(ponds, p => { Assert.Equal(100, Area(p.Shape), 6); Assert.Equal(2.0, V(p, "AREA")); });
-
             IFeatureClassAPI roads = api.CreateFeatureClass("XZDW", Sr(), esriGeometryPolyline);
             roads.AddField("DLMC", esriFieldTypeString, "");
             roads.AddFeature(new List<K_Field> { KF("SHAPE", esriFieldTypeGeometry, FeatureAPI.Union(Line((0, 0), (10, 0)), Line((0, 50), (20, 50)))), KF("DLMC", esriFieldTypeString, "公路") });
@@ -302,15 +282,12 @@ namespace TALDAVEL.Framework.AE.Tests
             IFeatureClassAPI fc = Parcels();
             IGeometry bag = GeometryOperations.CreateGeometryFromEnumerator(fc.FeatureClass, GeoDBAPI.CreateQueryFilter("DLMC = '水田'"));
             Assert.Equal(2, ((IGeometryCollection)bag).GeometryCount);
-
             List<IFeature> paddies = fc.QueryFeatures(GeoDBAPI.CreateQueryFilter("DLMC = '水田'"));
             Assert.Equal(20000, Area(GeometryOperations.GetFeatureUnionZoom(paddies)), 6);
-
             IGeometry outline = GeometryOperations.GetFeatureBoundary(paddies[0], 1);
             Assert.InRange(Area(outline), 790, 810);
             IGeometry outlines = GeometryOperations.GetFeatureBoundaryUnionZoom(paddies, 1);
             Assert.InRange(Area(outlines), Area(outline) + 500, 2 * Area(outline) - 100); // the shared edge is covered once
-
             IFeatureClassAPI roads = api.CreateFeatureClass("XZDW", Sr(), esriGeometryPolyline);
             roads.AddFeature(new List<K_Field> { KF("SHAPE", esriFieldTypeGeometry, Line((0, 0), (10, 0))) });
             Assert.Null(GeometryOperations.GetFeatureBoundary(roads.GetFeature(1), 1));
@@ -333,7 +310,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.True(GeoDBAPI.StopEditing(fws, false));
             Assert.False(GeoDBAPI.IsBeingEdited(fws));
             Assert.Equal(3, fc.QueryFeatures(null).Count);
-
             GeoDBAPI.StartEditOperation(fws);
             fc.DelFeatures(1);
             Assert.True(GeoDBAPI.AbortEditOperation(fws));
@@ -355,7 +331,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Add(fc, Square(800, 0, 10), "林地", 1.0);
             Assert.True(WorkspaceFactory.EndEdit(ds, false));
             Assert.Equal(3, fc.QueryFeatures(null).Count);
-
             Assert.True(WorkspaceFactory.BeginEdit(ds));
             Add(fc, Square(800, 0, 10), "林地", 1.0);
             Assert.True(WorkspaceFactory.EndEdit(ds));

@@ -46,5 +46,19 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(-1, CoordinateFactory.CreateCoordinate(Spheroid.SphCGCS2000).CalculateTerranArea(Square(null, 0, 0, 10)));
             Assert.Equal(-1, Square(Utm10, 500000, 3320000, 1000).GetEllipseArea());
         }
+
+        // JOBS [A]: the CGCS2000 3-degree zone table and the rounding helpers the area code uses.
+        [Fact]
+        public void ZoneTable_MatchesZoneWkids_AndRoundingHelpers()
+        {
+            var table = CoordinateHelper.ListCoordinateReference;
+            Assert.Equal(21, table.Count);
+            var zone39 = table.Find(z => z.WKID == 4527);
+            Assert.Equal(new[] { 117, 115.5, 118.5 }, new[] { zone39.Central_Meridian, zone39.MinX, zone39.MaxX });
+            Assert.Equal(117, ((IProjectedCoordinateSystem)GeoDBAPI.CreteSpatialReference(zone39.WKID)).get_CentralMeridian(true));
+            Assert.Equal(2.35m, 2.345m.RoundWithZero(2));
+            Assert.Equal(0.00012, 0.000123456.RoundWithOutZero(2));
+            Assert.Equal(0.00012, 0.000126.RoundWithOutZeroNoRound(2));
+        }
     }
 }

@@ -15,8 +15,6 @@ using Xunit;
 namespace TALDAVEL.Framework.AE.Tests
 {
     // [D] layers, engine editor, annotation classes, XML persistence and the hook helper.
-    // The engine editor's state is one per process: test classes that edit through it share this collection.
-    [Collection("EngineEditor")]
     public class LayerTests : IDisposable
     {
         const double X0 = 39500000, Y0 = 3300000;

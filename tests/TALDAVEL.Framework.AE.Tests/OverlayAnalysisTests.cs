@@ -18,16 +18,16 @@ namespace TALDAVEL.Framework.AE.Tests
 {
     // Inputs made once through src/ in a temp file gdb: P = square (0,0)-(10,10) "水田"; Q = square (5,0)-(15,10);
     // D = three adjacent squares D1 (0-10, 水田), D2 (20-30, 水田), D3 (10-20, 旱地); L = a line (0,0)-(100,0).
-    public class OverlayFixture
+    public class OverlayFixture : IDisposable
     {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "gp1_" + Guid.NewGuid().ToString("N"));
         public string Gdb { get; }
         public IFeatureClass P, Q, D, L;
 
         public OverlayFixture()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "gp1_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Gdb = Path.Combine(dir, "in.gdb");
+            Directory.CreateDirectory(root);
+            Gdb = Path.Combine(root, "in.gdb");
             IWorkspaceAPI ws = GeoDBAPI.CreateLocalWorkspace(Gdb);
             ISpatialReference sr = GeoDBAPI.CreteSpatialReference(4549);
             P = Make(ws, sr, "P", esriGeometryType.esriGeometryPolygon, new[] { "DLMC" }, new object[] { Rect(0, 10), "水田" });
@@ -63,10 +63,12 @@ namespace TALDAVEL.Framework.AE.Tests
 
         public string NewOutput(string name = "out")
         {
-            string dir = Path.Combine(Path.GetTempPath(), "gp1_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(root, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return Path.Combine(dir, "out.gdb") + "/" + name;
         }
+
+        public void Dispose() { try { Directory.Delete(root, true); } catch (IOException) { } }
 
         public static IFeatureLayer Layer(IFeatureClass fc)
         {

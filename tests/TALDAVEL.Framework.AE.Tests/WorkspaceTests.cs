@@ -26,10 +26,7 @@ namespace TALDAVEL.Framework.AE.Tests
         static readonly string Prj = PrjOf(Sr());
         readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ws_" + Guid.NewGuid().ToString("N"))).FullName;
 
-        public void Dispose()
-        {
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
+        public void Dispose() { try { Directory.Delete(dir, true); } catch (IOException) { } }
 
         string P(string name) => Path.Combine(dir, name);
 
@@ -74,7 +71,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(esriWorkspaceType.esriLocalDatabaseWorkspace, new WorkspaceAPI(P("a.mdb"), MDBFile).CurrentWorkspace.Type);
             Assert.NotNull(new WorkspaceAPI(dir, ShapeFile).CurrentWorkspace);
             Assert.NotNull(new WorkspaceAPI(P("s.sqlite"), SQLite).CurrentWorkspace);
-
             string server = "gis" + Guid.NewGuid().ToString("N");
             string conn = "SERVER=" + server + ";INSTANCE=5151;USER=sde;PASSWORD=pw;VERSION=sde.DEFAULT";
             IWorkspace sde = new WorkspaceAPI(conn, SDEConn).CurrentWorkspace;
@@ -82,7 +78,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(server, sde.ConnectionProperties.GetProperty("SERVER"));
             File.WriteAllLines(P("c.sde"), conn.Split(';'));
             Assert.Same(sde, new WorkspaceAPI(P("c.sde"), SDEFile).CurrentWorkspace);
-
             Assert.Null(new WorkspaceAPI(P("none.gdb"), GDBFile).CurrentWorkspace);
             Assert.Null(new WorkspaceAPI(P("none.mdb"), MDBFile).CurrentWorkspace);
             Assert.Null(new WorkspaceAPI(" ", ShapeFile).CurrentWorkspace);
@@ -98,12 +93,10 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Same(gdb, api.GetWorkspace<FileGDBWorkspaceFactoryClass>(P("w.gdb")));
             Assert.Null(api.CreateLocalWorkspace(P("w.txt")));
             Assert.Null(GeoDBAPI.CreateLocalWorkspace(P("w.txt")));
-
             IWorkspaceAPI mdb = GeoDBAPI.CreateWorkspace<AccessWorkspaceFactoryClass>(P("m.mdb"));
             Assert.True(File.Exists(P("m.mdb")));
             Assert.Same(mdb.CurrentWorkspace, GeoDBAPI.GetWorkspaceByPath(P("m.mdb")).CurrentWorkspace);
             Assert.Same(mdb.CurrentWorkspace, GeoDBAPI.GetWorkspace<AccessWorkspaceFactoryClass>(P("m.mdb")).CurrentWorkspace);
-
             Assert.True(GeoDBAPI.DeleteLocalWorkspace(P("m.mdb")));
             Assert.False(File.Exists(P("m.mdb")));
             Assert.True(api.DeleteLocalWorkspace(P("w.gdb")));
@@ -119,7 +112,6 @@ namespace TALDAVEL.Framework.AE.Tests
             api.CreateFeatureClass("InDs", ds, Sr());
             api.CreateFeatureClass("Top", Sr(), esriGeometryPoint);
             api.CreateTable("T", Fields(esriGeometryNull, ("NAME", esriFieldTypeString)));
-
             Dictionary<string, string> names = api.GetFeatureClassName(esriDTFeatureClass);
             Assert.Equal("Top", names["Top"]);
             Assert.Equal("InDs", names["InDs"]);
@@ -143,13 +135,11 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Same(ds, inDs.FeatureClass.FeatureDataset);
             Assert.Null(api.CreateFeatureClass("B", (IFeatureDataset)null, Sr()));
             Assert.Null(api.CreateFeatureClass("B", ds, null));
-
             IFeatureClassAPI withFields = api.CreateFeatureClass("C", Sr(), Fields(esriGeometryPolygon, ("DLMC", esriFieldTypeString)));
             Assert.Equal(new[] { "OBJECTID", "SHAPE", "DLMC" }, Names(withFields.FeatureClass.Fields));
             Assert.Equal(esriGeometryPolygon, api.CreateFeatureClass("D", Sr(), (IFields)null).FeatureClass.ShapeType);
             Assert.Equal(esriGeometryPoint, api.CreateFeatureClass("E", Sr(), esriGeometryPoint).FeatureClass.ShapeType);
             Assert.Null(api.CreateFeatureClass("", Sr(), esriGeometryPoint));
-
             ITableAPI table = api.CreateTable("T", Fields(esriGeometryNull, ("NAME", esriFieldTypeString)));
             Assert.Equal(new[] { "OBJECTID", "NAME" }, Names(table.ITable.Fields));
             Assert.Same(table.ITable, api.OpenTable("T").ITable);
@@ -184,18 +174,15 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal((esriFieldTypeDouble, 2, true), (area.Type, area.Precision, area.IsNullable));
             Assert.Equal(0.05, ((ISpatialReferenceTolerance)((IGeoDataset)fc).SpatialReference).XYTolerance, 9);
             Assert.Equal(39500000, ((IProjectedCoordinateSystem)((IGeoDataset)fc).SpatialReference).FalseEasting);
-
             IFeatureClass line = GeoDBAPI.CreateFeatureClass(ws, "line", "L", Entities(), null, Prj, 0);
             var defaults = (ISpatialReferenceTolerance)Sr();
             defaults.SetDefaultXYTolerance();
             Assert.Equal(defaults.XYTolerance, ((ISpatialReferenceTolerance)((IGeoDataset)line).SpatialReference).XYTolerance, 12);
             Assert.True(GeoDBAPI.ExistFeatureClass("L", ws)); // the workspace released by CreateFeatureClass stays usable
-
             IFeatureDataset ds = ((IFeatureWorkspace)ws).CreateFeatureDataset("DS", Sr());
             IFeatureClass inDs = GeoDBAPI.CreateFeatureClass(ws, "other", "G", null, null, "", 0, ds);
             Assert.Equal(esriGeometryPolygon, inDs.ShapeType);
             Assert.Same(ds, inDs.FeatureDataset);
-
             IFeatureClass shp = GeoDBAPI.CreateShapeFeatureClass("polygon", dir, "parcel", Entities(), Prj);
             Assert.Equal(Path.Combine(dir, "parcel.shp"), GeoDBAPI.GetFeatureClassCompletePath(shp));
             Assert.True(shp.FindField("DLMC") > 0);
@@ -209,7 +196,6 @@ namespace TALDAVEL.Framework.AE.Tests
             IFeatureClass fc = GeoDBAPI.CreateFeatureClass(ws, "M", "alias", Sr(), esriGeometryPolyline, props);
             Assert.Equal(new[] { "OBJECTID", "NAME", "SHAPE" }, Names(fc.Fields));
             Assert.Equal(esriGeometryPolyline, fc.ShapeType);
-
             IFieldsEdit main = new FieldsClass();
             GeoDBAPI.CreateMainField(main, Sr(), esriGeometryPoint);
             Assert.Equal(new[] { "OBJECTID", "SHAPE" }, Names(main));
@@ -218,7 +204,6 @@ namespace TALDAVEL.Framework.AE.Tests
             GeoDBAPI.CreateFields(props, ",SHAPE,NAME", out IFields some);
             Assert.Equal(Names(props), Names(all));
             Assert.Equal(new[] { "OBJECTID" }, Names(some));
-
             var entity = new DataTypeEntity { DataType = esriFieldTypeString, Length = 254 };
             Assert.Equal("String类型长度最大值为254", Assert.Throws<Exception>(() => entity.Length = 255).Message);
             Assert.Equal("Int类型长度最大值为9", Assert.Throws<Exception>(() => new DataTypeEntity { DataType = esriFieldTypeInteger, Length = 10 }).Message);
@@ -234,7 +219,6 @@ namespace TALDAVEL.Framework.AE.Tests
             api.CreateFeatureClass("InDs", ds, Sr());
             api.CreateFeatureClass("Top", Sr(), esriGeometryPoint);
             api.CreateTable("T", Fields(esriGeometryNull));
-
             Assert.True(api.ExistFeatureClass("Top"));
             Assert.True(api.ExistFeatureClass("inds"));
             Assert.True(GeoDBAPI.ExistFeatureClass("InDs", ws));
@@ -242,7 +226,6 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.True(GeoDBAPI.ExistsObjectClass((IFeatureWorkspace)ws, "T"));
             Assert.True(GeoDBAPI.ExistsObjectClass((IFeatureWorkspace)ws, "Top"));
             Assert.False(GeoDBAPI.ExistsObjectClass((IFeatureWorkspace)ws, "None"));
-
             Assert.True(api.DeleteFeatureClass("InDs"));
             Assert.True(api.DeleteFeatureClass("Top"));
             Assert.False(api.ExistFeatureClass("InDs"));
@@ -258,13 +241,11 @@ namespace TALDAVEL.Framework.AE.Tests
             IFeatureDataset ds = ((IFeatureWorkspace)ws).CreateFeatureDataset("DS", Sr());
             IFeatureClass inDs = api.CreateFeatureClass("InDs", ds, Sr()).FeatureClass;
             IFeatureClass top = api.CreateFeatureClass("Top", Sr(), esriGeometryPoint).FeatureClass;
-
             ISpatialReference zone40 = GeoDBAPI.CreteSpatialReference(4528);
             GeoDBAPI.SetGeoDatasetSpatialReference(ws, zone40, 0.02);
             Assert.Equal(0.02, ((ISpatialReferenceTolerance)zone40).XYTolerance);
             foreach (object d in new object[] { ds, inDs, top }) Assert.Same(zone40, ((IGeoDataset)d).SpatialReference);
             Assert.Same(zone40, GeoDBAPI.GetGeoDatasetSpatialReference(ws));
-
             Assert.Equal(Path.Combine(P("r.gdb"), "Top"), GeoDBAPI.GetFeatureClassCompletePath(top));
             Assert.Equal(Path.Combine(P("r.gdb"), "DS", "InDs"), GeoDBAPI.GetFeatureClassCompletePath(inDs));
             Assert.Equal("", GeoDBAPI.GetFeatureClassCompletePath(null));

@@ -69,7 +69,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public IEnumDataset Subsets => new DatasetEnum(new List<IDataset>());
         public IFields Fields => fields;
         public IIndexes Indexes => indexes;
-        public bool HasOID => true;
         public string OIDFieldName => fields.get_Field(OidIndex).Name;
         public string ShapeFieldName => ShapeField?.Name ?? "";
         public esriGeometryType ShapeType => ShapeField?.GeometryDef?.GeometryType ?? esriGeometryType.esriGeometryNull;
@@ -240,18 +239,15 @@ namespace ESRI.ArcGIS.Geodatabase
 
         public IFeatureBuffer CreateFeatureBuffer() => new GdbRow(this, -1, NewValues());
         public IFeature GetFeature(int oid) => MakeRow(Find(oid) ?? throw new Exception("A requested row object could not be located: " + oid));
-        public IFeatureCursor Insert(bool useBuffering) => new GdbCursor(this, null, false);
-        public IFeatureCursor Search(IQueryFilter filter, bool recycling) => new GdbCursor(this, Select(filter), false);
-        public IFeatureCursor Update(IQueryFilter filter, bool recycling) => new GdbCursor(this, Select(filter), true);
+        public IFeatureCursor Insert(bool useBuffering) => new GdbCursor(this, null);
+        public IFeatureCursor Search(IQueryFilter filter, bool recycling) => new GdbCursor(this, Select(filter));
         public int FeatureCount(IQueryFilter filter) => Select(filter).Count;
 
         IRow ITable.CreateRow() => CreateFeature();
         IRowBuffer ITable.CreateRowBuffer() => CreateFeatureBuffer();
         IRow ITable.GetRow(int oid) => GetFeature(oid);
-        ICursor ITable.Insert(bool useBuffering) => new GdbCursor(this, null, false);
-        ICursor ITable.Search(IQueryFilter queryFilter, bool recycling) => new GdbCursor(this, Select(queryFilter), false);
-        ICursor ITable.Update(IQueryFilter queryFilter, bool recycling) => new GdbCursor(this, Select(queryFilter), true);
-        int ITable.RowCount(IQueryFilter queryFilter) => FeatureCount(queryFilter);
+        ICursor ITable.Insert(bool useBuffering) => new GdbCursor(this, null);
+        ICursor ITable.Search(IQueryFilter queryFilter, bool recycling) => new GdbCursor(this, Select(queryFilter));
     }
 
     internal class GdbTable : ITable, IObjectClass, IDataset, ISchemaLock, IFeatureClassLoad
@@ -261,7 +257,6 @@ namespace ESRI.ArcGIS.Geodatabase
         private ITable T => core;
         public IFields Fields => core.Fields;
         public IIndexes Indexes => core.Indexes;
-        public bool HasOID => true;
         public string OIDFieldName => core.OIDFieldName;
         public string AliasName => core.AliasName;
         public string Name => core.Name;
@@ -281,8 +276,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public IRow GetRow(int oid) => T.GetRow(oid);
         public ICursor Insert(bool useBuffering) => T.Insert(useBuffering);
         public ICursor Search(IQueryFilter queryFilter, bool recycling) => T.Search(queryFilter, recycling);
-        public ICursor Update(IQueryFilter queryFilter, bool recycling) => T.Update(queryFilter, recycling);
-        public int RowCount(IQueryFilter queryFilter) => T.RowCount(queryFilter);
         public bool CanRename() => true;
         public void Rename(string name) => core.Rename(name);
         public void Delete() => core.Delete();
@@ -303,13 +296,9 @@ namespace ESRI.ArcGIS.Geodatabase
         public object get_Value(int index) => Vals[index] ?? DBNull.Value;
         public void set_Value(int index, object value) { if (index != cls.OidIndex) Vals[index] = index == cls.ShapeIndex ? value : cls.ToColumn(index, value); }
         public int OID => oid;
-        public bool HasOID => true;
-        public ITable Table => (ITable)cls.Owner;
         public IObjectClass Class => (IObjectClass)cls.Owner;
-        public esriFeatureType FeatureType => cls.FeatureType;
         public IGeometry Shape { get => cls.ShapeIndex < 0 ? null : Vals[cls.ShapeIndex] as IGeometry; set { if (cls.ShapeIndex >= 0) Vals[cls.ShapeIndex] = value; } }
         public IGeometry ShapeCopy => FeatureClass.Copy(Shape);
-        public IEnvelope Extent => Shape?.Envelope;
 
         public void Store()
         {
@@ -353,11 +342,10 @@ namespace ESRI.ArcGIS.Geodatabase
     {
         private readonly FeatureClass cls;
         private readonly List<DataRow> rows;
-        private readonly bool update;
         private int pos;
         private GdbRow current;
 
-        internal GdbCursor(FeatureClass cls, List<DataRow> rows, bool update) { this.cls = cls; this.rows = rows; this.update = update; }
+        internal GdbCursor(FeatureClass cls, List<DataRow> rows) { this.cls = cls; this.rows = rows; }
 
         public IFields Fields => cls.Fields;
         public int FindField(string name) => cls.FindField(name);
@@ -389,10 +377,6 @@ namespace ESRI.ArcGIS.Geodatabase
             return cls.InsertValues(vals);
         }
 
-        public void UpdateFeature(IFeature feature) => UpdateRow(feature);
-        public void UpdateRow(IRow row) { if (!update) throw new InvalidOperationException("Not an update cursor."); row.Store(); }
-        public void DeleteFeature() => DeleteRow();
-        public void DeleteRow() { if (!update || current == null) throw new InvalidOperationException("No current row to delete."); current.Delete(); }
         public void Flush() { }
     }
 
@@ -408,7 +392,6 @@ namespace ESRI.ArcGIS.Geodatabase
         internal readonly List<IIndex> list = new List<IIndex>();
         internal void Add(IIndex index) => list.Add(index);
         public int IndexCount => list.Count;
-        public IIndex get_Index(int index) => list[index];
         public IEnumIndex FindIndexesByFieldName(string fieldName)
             => new IndexEnum(list.Where(i => i.Fields.FindField(fieldName) >= 0).ToList());
     }

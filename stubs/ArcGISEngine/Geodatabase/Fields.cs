@@ -14,10 +14,8 @@ namespace ESRI.ArcGIS.Geodatabase
         public esriFieldType Type { get; set; } = esriFieldType.esriFieldTypeString;
         public int Length { get; set; }
         public int Precision { get; set; }
-        public int Scale { get; set; }
         public bool IsNullable { get; set; } = true;
-        private bool? editable;
-        public bool Editable { get => editable ?? Type != esriFieldType.esriFieldTypeOID; set => editable = value; }
+        public bool Editable => Type != esriFieldType.esriFieldTypeOID;
         public bool Required { get; set; }
         public object DefaultValue { get; set; }
         public IGeometryDef GeometryDef { get; set; }
@@ -26,9 +24,7 @@ namespace ESRI.ArcGIS.Geodatabase
         public esriFieldType Type_2 { set => Type = value; }
         public int Length_2 { set => Length = value; }
         public int Precision_2 { set => Precision = value; }
-        public int Scale_2 { set => Scale = value; }
         public bool IsNullable_2 { set => IsNullable = value; }
-        public bool Editable_2 { set => Editable = value; }
         public bool Required_2 { set => Required = value; }
         public object DefaultValue_2 { set => DefaultValue = value; }
         public IGeometryDef GeometryDef_2 { set => GeometryDef = value; }
@@ -43,8 +39,8 @@ namespace ESRI.ArcGIS.Geodatabase
         internal static Field From(IField f)
         {
             if (f is Field own) return own.Copy();
-            return new Field { Name = f.Name, AliasName = f.AliasName, Type = f.Type, Length = f.Length, Precision = f.Precision, Scale = f.Scale,
-                IsNullable = f.IsNullable, Editable = f.Editable, Required = f.Required, DefaultValue = f.DefaultValue,
+            return new Field { Name = f.Name, AliasName = f.AliasName, Type = f.Type, Length = f.Length, Precision = f.Precision,
+                IsNullable = f.IsNullable, DefaultValue = f.DefaultValue,
                 GeometryDef = f.GeometryDef == null ? null : GeometryDefClass.Copy(f.GeometryDef) };
         }
     }
@@ -87,8 +83,8 @@ namespace ESRI.ArcGIS.Geodatabase
         public int AvgNumPoints_2 { set => AvgNumPoints = value; }
         public int GridCount_2 { set => GridCount = value; }
 
-        internal static GeometryDefClass Copy(IGeometryDef d) => new GeometryDefClass { GeometryType = d.GeometryType, SpatialReference = d.SpatialReference,
-            HasZ = d.HasZ, HasM = d.HasM, AvgNumPoints = d.AvgNumPoints, GridCount = d.GridCount };
+        internal static GeometryDefClass Copy(IGeometryDef d) => d is GeometryDefClass own ? (GeometryDefClass)own.MemberwiseClone()
+            : new GeometryDefClass { GeometryType = d.GeometryType, SpatialReference = d.SpatialReference };
     }
 
     internal class EnumFieldError : IEnumFieldError
@@ -151,7 +147,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public string WhereClause { get; set; } = "";
         public string SubFields { get; set; } = "";
         public IGeometry Geometry { get; set; }
-        public string GeometryField { get; set; }
         public esriSpatialRelEnum SpatialRel { get; set; } = esriSpatialRelEnum.esriSpatialRelIntersects;
         public string SpatialRelDescription { get; set; }
     }

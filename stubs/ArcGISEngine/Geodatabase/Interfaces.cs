@@ -26,7 +26,6 @@ namespace ESRI.ArcGIS.Geodatabase
         ITable CreateTable(string name, IFields fields, UID clsid, UID extClsid, string configKeyword);
         ITable OpenTable(string name);
         IFeatureDataset CreateFeatureDataset(string name, ISpatialReference spatialReference);
-        IFeatureDataset OpenFeatureDataset(string name);
     }
 
     public interface IFeatureWorkspaceAnno
@@ -184,7 +183,6 @@ namespace ESRI.ArcGIS.Geodatabase
     {
         IFields Fields { get; }
         IIndexes Indexes { get; }
-        bool HasOID { get; }
         string OIDFieldName { get; }
         int FindField(string name);
         void AddField(IField field);
@@ -205,8 +203,6 @@ namespace ESRI.ArcGIS.Geodatabase
         IRow GetRow(int oid);
         ICursor Insert(bool useBuffering);
         ICursor Search(IQueryFilter queryFilter, bool recycling);
-        ICursor Update(IQueryFilter queryFilter, bool recycling);
-        int RowCount(IQueryFilter queryFilter);
     }
 
     public interface IFeatureClass : IObjectClass
@@ -220,7 +216,6 @@ namespace ESRI.ArcGIS.Geodatabase
         IFeature GetFeature(int oid);
         IFeatureCursor Insert(bool useBuffering);
         IFeatureCursor Search(IQueryFilter filter, bool recycling);
-        IFeatureCursor Update(IQueryFilter filter, bool recycling);
         int FeatureCount(IQueryFilter filter);
     }
 
@@ -234,8 +229,6 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IRow : IRowBuffer
     {
         int OID { get; }
-        bool HasOID { get; }
-        ITable Table { get; }
         void Store();
         void Delete();
     }
@@ -254,8 +247,6 @@ namespace ESRI.ArcGIS.Geodatabase
     {
         IGeometry Shape { get; set; }
         IGeometry ShapeCopy { get; }
-        IEnvelope Extent { get; }
-        esriFeatureType FeatureType { get; }
     }
 
     public interface IFeatureEdit
@@ -269,8 +260,6 @@ namespace ESRI.ArcGIS.Geodatabase
         int FindField(string name);
         IRow NextRow();
         object InsertRow(IRowBuffer buffer);
-        void UpdateRow(IRow row);
-        void DeleteRow();
         void Flush();
     }
 
@@ -280,8 +269,6 @@ namespace ESRI.ArcGIS.Geodatabase
         int FindField(string name);
         IFeature NextFeature();
         object InsertFeature(IFeatureBuffer buffer);
-        void UpdateFeature(IFeature feature);
-        void DeleteFeature();
         void Flush();
     }
 
@@ -307,10 +294,8 @@ namespace ESRI.ArcGIS.Geodatabase
         esriFieldType Type { get; }
         int Length { get; }
         int Precision { get; }
-        int Scale { get; }
         bool IsNullable { get; }
         bool Editable { get; }
-        bool Required { get; }
         object DefaultValue { get; }
         IGeometryDef GeometryDef { get; }
     }
@@ -326,9 +311,7 @@ namespace ESRI.ArcGIS.Geodatabase
         esriFieldType Type_2 { set; }
         int Length_2 { set; }
         int Precision_2 { set; }
-        int Scale_2 { set; }
         bool IsNullable_2 { set; }
-        bool Editable_2 { set; }
         bool Required_2 { set; }
         object DefaultValue_2 { set; }
         IGeometryDef GeometryDef_2 { set; }
@@ -342,10 +325,6 @@ namespace ESRI.ArcGIS.Geodatabase
     {
         esriGeometryType GeometryType { get; }
         ISpatialReference SpatialReference { get; }
-        bool HasZ { get; }
-        bool HasM { get; }
-        int AvgNumPoints { get; }
-        int GridCount { get; }
     }
 
     public interface IGeometryDefEdit : IGeometryDef
@@ -369,7 +348,6 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface ISpatialFilter : IQueryFilter
     {
         IGeometry Geometry { get; set; }
-        string GeometryField { get; set; }
         esriSpatialRelEnum SpatialRel { get; set; }
         string SpatialRelDescription { get; set; }
     }
@@ -389,7 +367,6 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IIndexes
     {
         int IndexCount { get; }
-        IIndex get_Index(int index);
         IEnumIndex FindIndexesByFieldName(string fieldName);
     }
 

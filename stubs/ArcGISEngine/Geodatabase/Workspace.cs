@@ -215,8 +215,6 @@ namespace ESRI.ArcGIS.Geodatabase
             return ds;
         }
 
-        public IFeatureDataset OpenFeatureDataset(string name) => FindDataset(name) ?? throw new Exception("Feature dataset not found: " + name);
-
         public IFeatureClass CreateAnnotationClass(string name, IFields fields, UID clsid, UID extClsid, string shapeFieldName, string configKeyword,
             IFeatureDataset dstFDataset, IFeatureClass srcFeatureClass, object annoProperties, object referenceScale, object symbolCollection, bool autoCommit)
             => CreateClass(name, fields, esriFeatureType.esriFTAnnotation, dstFDataset as GdbFeatureDataset, true);
@@ -259,6 +257,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         public void StartEditing(bool withUndoRedo)
         {
+            if (editing) return;
             foreach (var c in Cores) c.Data.AcceptChanges();
             editing = true;
         }
