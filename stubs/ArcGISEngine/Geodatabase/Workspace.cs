@@ -10,6 +10,16 @@ namespace ESRI.ArcGIS.Geodatabase
 {
     internal enum WorkspaceKind { FileGdb, Access, Shapefile, Sde, InMemory, Cad, Raster, Sqlite }
 
+    public abstract class WorkspaceFactoryBase : IWorkspaceFactory2
+    {
+        private readonly WorkspaceKind kind;
+        internal WorkspaceFactoryBase(WorkspaceKind kind) { this.kind = kind; }
+        public IWorkspaceName Create(string parentDirectory, string name, IPropertySet connectionProperties, int hWnd) => WorkspaceRegistry.Create(parentDirectory, name, kind);
+        public IWorkspace OpenFromFile(string fileName, int hWnd) => WorkspaceRegistry.Open(fileName, kind, false);
+        public IWorkspace Open(IPropertySet connectionProperties, int hWnd) => WorkspaceRegistry.Open(connectionProperties, kind);
+        public IPropertySet ReadConnectionPropertiesFromFile(string fileName) => WorkspaceRegistry.ReadProperties(fileName);
+    }
+
     internal static class WorkspaceRegistry
     {
         private static readonly Dictionary<string, GdbWorkspace> map = new Dictionary<string, GdbWorkspace>();
