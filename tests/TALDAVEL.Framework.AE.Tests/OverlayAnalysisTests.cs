@@ -341,6 +341,14 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal("调用工具异常！", ex.Message);
         }
 
+        // The project's own toolboxes (Resource/*.tbx) are not part of it: the code's check for them must answer.
+        [Fact]
+        public void ToolboxTools_WithoutTheirToolbox_Throw()
+        {
+            Assert.Equal("未找到线状地物转面工具！", Assert.Throws<Exception>(() => GeoprocessorHelper.XZDWToPolygon(fx.PathOf(fx.L), fx.PathOf(fx.D), 1, fx.PathOf(fx.P), true, fx.Gdb)).Message);
+            Assert.Equal("未找到图斑预处理工具！", Assert.Throws<Exception>(() => GeoprocessorHelper.BGTBYCL(Paths(fx.P, fx.Q))).Message);
+        }
+
         [Fact]
         public void FailingTool_ReachesTheCallerWithTheGeoprocessorMessages()
         {
