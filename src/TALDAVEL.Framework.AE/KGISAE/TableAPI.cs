@@ -100,41 +100,23 @@ namespace TALDAVEL.Framework.AE
         public object AddRows(DataTable pTable)
         {
             int _Result = 0;
-            ICursor pCursor = null;
-            try
+            if (ITable != null && pTable != null)
             {
-                if (ITable != null && pTable != null)
+                foreach (DataRow _DataRow in pTable.Rows)
                 {
-                    pCursor = ITable.Insert(true);
-                    foreach (DataRow _DataRow in pTable.Rows)
+                    Dictionary<string, object> pKV = new Dictionary<string, object>();
+                    foreach (DataColumn _Column in pTable.Columns)
                     {
-                        IRowBuffer pRowBuffer = ITable.CreateRowBuffer();
-                        foreach (DataColumn _Column in pTable.Columns)
+                        if (!(_DataRow[_Column] is DBNull))
                         {
-                            int index = pRowBuffer.Fields.FindField(_Column.ColumnName);
-                            if (index != -1 && pRowBuffer.Fields.get_Field(index).Editable && !(_DataRow[_Column] is DBNull))
-                            {
-                                pRowBuffer.set_Value(index, _DataRow[_Column]);
-                            }
+                            pKV[_Column.ColumnName] = _DataRow[_Column];
                         }
-                        pCursor.InsertRow(pRowBuffer);
-                        _Result++;
                     }
-                    pCursor.Flush();
-                }
-                return _Result;
-            }
-            catch (Exception ex)
-            {
-                throw ex;
-            }
-            finally
-            {
-                if (pCursor != null)
-                {
-                    ComReleaser.ReleaseCOMObject(pCursor);
+                    AddRow(pKV);
+                    _Result++;
                 }
             }
+            return _Result;
         }
 
         /// <summary>
