@@ -35,12 +35,6 @@ namespace ESRI.ArcGIS.Geoprocessor
 
         public void Fail(string text) { throw new GPToolException(text); }
 
-        public string Environment(string name)
-        {
-            object v = gp.GetEnvironmentValue(name);
-            return v == null ? null : v.ToString();
-        }
-
         // ---- inputs ----
 
         public static List<string> SplitList(object value)
