@@ -27,6 +27,11 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
             this.ParamC = (0.0375M * para_e1 * para_e1) + (0.0625M * para_e1 * para_e1 * para_e1) + (0.078125M * para_e1 * para_e1 * para_e1 * para_e1);
             this.ParamD = (0.0089285714285714285714285714m * para_e1 * para_e1 * para_e1) + (0.01953125M * para_e1 * para_e1 * para_e1 * para_e1);
             this.ParamE = (0.0021701388888888888888888889m * para_e1 * para_e1 * para_e1 * para_e1);
+            this.k0 = 0.00000015704606412328m;
+            this.k1 = 0.0050517739022239m;
+            this.k2 = 0.0000298386752283591m;
+            this.k3 = 0.000000241494993893447m;
+            this.k4 = 0.00000000217935450179862m;
         }
     }
 
@@ -72,7 +77,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
             aRadius = 6378137.0M;
             bRadius = 6356752.3142451M;
             ParaAF = 0.0033528106647474807198455286m;
-            ParaE1 = 0.0066943799013M;
+            ParaE1 = 0.00669437999013M;
             ParaE2 = 0.00673949674227M;
 
             this.Initialization();
@@ -86,6 +91,11 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
             this.ParamC = (0.0375M * para_e1 * para_e1) + (0.0625M * para_e1 * para_e1 * para_e1) + (0.078125M * para_e1 * para_e1 * para_e1 * para_e1);
             this.ParamD = (0.0089285714285714285714285714m * para_e1 * para_e1 * para_e1) + (0.01953125M * para_e1 * para_e1 * para_e1 * para_e1);
             this.ParamE = (0.0021701388888888888888888889m * para_e1 * para_e1 * para_e1 * para_e1);
+            this.k0 = 0.000000157048761145568m;
+            this.k1 = 0.00505250178784745m;
+            this.k2 = 0.0000298472838130626m;
+            this.k3 = 0.000000241599559341042m;
+            this.k4 = 0.00000000218060713454033m;
         }
     }
 

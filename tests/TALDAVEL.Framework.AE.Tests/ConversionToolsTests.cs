@@ -280,6 +280,10 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(2, parts.Count);
             Assert.All(parts, f => Assert.Equal("水田", Val(f, "DLMC")));
             Assert.All(parts, f => Assert.Equal(100, ((IArea)f.Shape).Area, 6));
+            // Issue [H] 1: a path without a layer reaches the path branch.
+            p = new GPParamClass { FirstFeatureClassPath = PathOf("multi"), OutFeatureClassPath = PathOf("single2"), IsGetOutPutFeature = true };
+            GeoprocessorHelper.MultipartToSinglePath(p, ref layer);
+            Assert.Equal(2, All(layer.FeatureClass).Count);
         }
 
         [Fact]

@@ -12,6 +12,7 @@ namespace TALDAVEL.Framework.AE.Tests
         const string Gcs2000 = "GEOGCS[\"GCS_China_Geodetic_Coordinate_System_2000\",DATUM[\"D_China_2000\",SPHEROID[\"CGCS2000\",6378137.0,298.257222101]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]]";
         const string Zone39 = "PROJCS[\"CGCS2000_3_Degree_GK_Zone_39\"," + Gcs2000 + ",PROJECTION[\"Gauss_Kruger\"],PARAMETER[\"False_Easting\",39500000.0],PARAMETER[\"False_Northing\",0.0],PARAMETER[\"Central_Meridian\",117.0],PARAMETER[\"Scale_Factor\",1.0],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]";
         const string Utm10 = "PROJCS[\"NAD_1983_UTM_Zone_10N\",GEOGCS[\"GCS_North_American_1983\",DATUM[\"D_North_American_1983\",SPHEROID[\"GRS_1980\",6378137.0,298.257222101]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]],PROJECTION[\"Transverse_Mercator\"],PARAMETER[\"False_Easting\",500000.0],PARAMETER[\"False_Northing\",0.0],PARAMETER[\"Central_Meridian\",-123.0],PARAMETER[\"Scale_Factor\",0.9996],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]";
+        const string Beijing54Zone20 = "PROJCS[\"Beijing_1954_GK_Zone_20\",GEOGCS[\"GCS_Beijing_1954\",DATUM[\"D_Beijing_1954\",SPHEROID[\"Krasovsky_1940\",6378245.0,298.3]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]],PROJECTION[\"Gauss_Kruger\"],PARAMETER[\"False_Easting\",20500000.0],PARAMETER[\"False_Northing\",0.0],PARAMETER[\"Central_Meridian\",117.0],PARAMETER[\"Scale_Factor\",1.0],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]";
         const double CellArea = 10642393438.71;
 
         static IPolygon Square(string wkt, double x0, double y0, double size)
@@ -28,6 +29,13 @@ namespace TALDAVEL.Framework.AE.Tests
         public void GetEllipseArea_OneKmSquareAtZone39CentralMeridian_IsOneSquareKm()
         {
             Assert.InRange(Square(Zone39, 39500000, 3320000, 1000).GetEllipseArea(), 999999, 1000001);
+        }
+
+        // Issue [H] 3: Beijing 1954 uses its own footpoint-latitude constants, not Xian 1980's.
+        [Fact]
+        public void GetEllipseArea_Beijing54Square_UsesBeijing54Constants()
+        {
+            Assert.InRange(Square(Beijing54Zone20, 20520000, 4400000, 1000).GetEllipseArea(), 999989.65, 999989.67);
         }
 
         [Fact]
@@ -59,6 +67,9 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(2.35m, 2.345m.RoundWithZero(2));
             Assert.Equal(0.00012, 0.000123456.RoundWithOutZero(2));
             Assert.Equal(0.00012, 0.000126.RoundWithOutZeroNoRound(2));
+            // Issue [H] 4: values under 0.0001 are read in fixed-point notation.
+            Assert.Equal(0.000012, 0.00001234.RoundWithOutZero(2));
+            Assert.Equal(0.000012, 0.00001299.RoundWithOutZeroNoRound(2));
         }
     }
 }

@@ -190,6 +190,17 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(100, Rows(symDiff).Sum(Area), 6);
         }
 
+        // Issue [H] 1: given paths and no layers, the helpers reach their path branches and their own messages.
+        [Fact]
+        public void EraseAnalysis_TwoPaths_GivesTheErasedAreas_NoInputGivesItsOwnMessage()
+        {
+            IFeatureLayer erase = null;
+            GeoprocessorHelper.EraseAnalysis(Paths(fx.D, fx.Q), ref erase);
+            Assert.Equal(new[] { 50.0, 50, 100 }, Rows(erase).Select(f => Math.Round(Area(f), 6)).OrderBy(a => a));
+            Exception ex = Assert.Throws<Exception>(() => GeoprocessorHelper.ClipAnalysis(new GPParamClass { OutFeatureClassPath = fx.NewOutput() }, ref erase));
+            Assert.Equal("缺少图层", ex.Message);
+        }
+
         [Fact]
         public void Outputs_GoToAFeatureDatasetOrAShapefileFolder_AndAreOverwritten()
         {

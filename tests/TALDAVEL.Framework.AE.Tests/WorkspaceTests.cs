@@ -111,13 +111,18 @@ namespace TALDAVEL.Framework.AE.Tests
             IFeatureDataset ds = ((IFeatureWorkspace)api.CurrentWorkspace).CreateFeatureDataset("owner.DS", Sr());
             api.CreateFeatureClass("InDs", ds, Sr());
             api.CreateFeatureClass("Top", Sr(), esriGeometryPoint);
+            api.CreateFeatureClass("Top2", Sr(), esriGeometryPoint);
             api.CreateTable("T", Fields(esriGeometryNull, ("NAME", esriFieldTypeString)));
             Dictionary<string, string> names = api.GetFeatureClassName(esriDTFeatureClass);
             Assert.Equal("Top", names["Top"]);
             Assert.Equal("InDs", names["InDs"]);
-            Assert.Equal(new[] { "InDs", "Top" }, api.GetAllFeatureClass(esriDTFeatureClass).Select(f => ((IDataset)f).Name).OrderBy(n => n));
+            Assert.Equal(new[] { "InDs", "Top", "Top2" }, api.GetAllFeatureClass(esriDTFeatureClass).Select(f => ((IDataset)f).Name).OrderBy(n => n));
             Assert.Equal(new[] { "T" }, api.GetPropertyTable(esriDTTable).Keys);
             Assert.Equal(new[] { "owner.DS" }, api.GetDataSetAndFeatureClassName(esriDTFeatureDataset).Keys);
+            // Issue [H] 2: a class whose alias is its name is added once.
+            Dictionary<string, string> classes = api.GetDataSetAndFeatureClassName(esriDTFeatureClass);
+            Assert.Equal("Top", classes["Top"]);
+            Assert.Equal("Top2", classes["Top2"]);
             Assert.Same(ds, GeoDBAPI.GetFeatureDatasetByName(api.CurrentWorkspace, "DS"));
             Assert.Null(GeoDBAPI.GetFeatureDatasetByName(api.CurrentWorkspace, "Other"));
             Assert.False(GeoDBAPI.ExistTopology(api.CurrentWorkspace));

@@ -26,7 +26,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
         {
             get
             {
-                return FirstFeatureLayer.FeatureClass;
+                return FirstFeatureLayer?.FeatureClass;
             }
         }
         [XmlIgnore]
@@ -34,7 +34,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
         {
             get
             {
-                return SecondFeatureLayer.FeatureClass;
+                return SecondFeatureLayer?.FeatureClass;
             }
         }
 

@@ -51,7 +51,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                 return value;
             }
             double result = value;
-            var s = value.ToString();
+            var s = value.ToString("0.####################");
             int dotIndex = 0;
             for (int i = 0; i < s.Length; i++)
             {
@@ -93,7 +93,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                 return value;
             }
             double result = value;
-            var s = value.ToString();
+            var s = value.ToString("0.####################");
             int dotIndex = 0;
             for (int i = 0; i < s.Length; i++)
             {

@@ -254,7 +254,8 @@ namespace TALDAVEL.Framework.AE
                     IFeatureClass pFClass = pDataset as IFeatureClass;
                     dicResult.Add((pFClass == null) ? pDataset.BrowseName : pFClass.AliasName, !string.IsNullOrWhiteSpace(pDataset.BrowseName) ? pDataset.BrowseName : pDataset.Name);
                 }
-                dicResult.Add(pDataset.BrowseName, pDataset.BrowseName);
+                else
+                    dicResult.Add(pDataset.BrowseName, pDataset.BrowseName);
                 pDataset = pEnumDataset.Next();
             }
             return dicResult;
