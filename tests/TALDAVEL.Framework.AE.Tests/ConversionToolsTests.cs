@@ -231,13 +231,21 @@ namespace TALDAVEL.Framework.AE.Tests
         [Fact]
         public void PolygonToLine_SharedEdgeOnce()
         {
-            Parcels();
+            IFeatureClass parcels = Parcels();
             var p = new GPParamClass { FirstFeatureClassPath = PathOf("parcels"), OutFeatureClassPath = PathOf("outline"), IsGetOutPutFeature = true };
             IFeatureLayer layer = null;
             GeoprocessorHelper.PolygonToLine(p, ref layer);
             var lines = All(layer.FeatureClass);
             Assert.Equal(1100, Length(lines), 6);
             Assert.Single(lines, f => Convert.ToInt32(Val(f, "LEFT_FID")) >= 0 && Convert.ToInt32(Val(f, "RIGHT_FID")) >= 0);
+            // Issue [I] 2: LEFT_FID is the parcel left of each line's direction, -1 where none is.
+            foreach (IFeature line in lines)
+            {
+                IPoint a = ((IPointCollection)line.Shape).get_Point(0), b = ((IPointCollection)line.Shape).get_Point(1);
+                IPoint left = new PointClass { X = (a.X + b.X) / 2 - (b.Y - a.Y) / 100, Y = (a.Y + b.Y) / 2 + (b.X - a.X) / 100 };
+                int parcel = All(parcels).Where(f => ((IRelationalOperator)f.Shape).Contains(left)).Select(f => f.OID).DefaultIfEmpty(-1).Single();
+                Assert.Equal(parcel, Convert.ToInt32(Val(line, "LEFT_FID")));
+            }
         }
 
         [Fact]

@@ -95,6 +95,13 @@ namespace TALDAVEL.Framework.AE.Tests
             var bowTie = (IGeometry)Ring(new PolygonClass(), 0, 0, 10, 10, 10, 0, 0, 10, 0, 0);
             Assert.False(GeometryOperations.RuleTopoSingleCheckerIPolygon(bowTie));
             Assert.True(GeometryOperations.RuleTopoSingleCheckerIPolygon(Square(0, 0, 10)));
+            // Issue [I] 3: an outer ring run counter-clockwise, a hole run clockwise, a repeated vertex are not simple.
+            Assert.True(GeometryOperations.RuleTopoSingleCheckerIPolygon(SquareWithHole()));
+            Assert.False(GeometryOperations.RuleTopoSingleCheckerIPolygon((IGeometry)Ring(new PolygonClass(), 0, 0, 10, 0, 10, 10, 0, 10, 0, 0)));
+            var clockwiseHole = Square(0, 0, 10);
+            ((IGeometryCollection)clockwiseHole).AddGeometry((IGeometry)Ring(new RingClass(), 2, 2, 2, 4, 4, 4, 4, 2, 2, 2));
+            Assert.False(GeometryOperations.RuleTopoSingleCheckerIPolygon(clockwiseHole));
+            Assert.False(GeometryOperations.RuleTopoSingleCheckerIPolygon((IGeometry)Ring(new PolygonClass(), 0, 0, 0, 10, 0, 10, 10, 10, 10, 0, 0, 0)));
         }
 
         [Fact]
@@ -299,6 +306,11 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.True(GeoDBAPI.SpatialReferenceCompare2(Sr, GeoDBAPI.CreteSpatialReference(Zone(39))));
             Assert.True(GeoDBAPI.SpatialReferenceCompareByWkid(4528, z40));
             Assert.False(GeoDBAPI.SpatialReferenceCompareByWkid(4527, z40));
+            // Issue [I] 4: the same numbers written without ".0" compare equal.
+            string prj = Path.Combine(Path.GetTempPath(), "z39n_" + Guid.NewGuid().ToString("N") + ".prj");
+            File.WriteAllText(prj, Zone(39).Replace(".0]", "]"));
+            try { Assert.True(GeoDBAPI.SpatialReferenceCompare(Sr, prj)); }
+            finally { File.Delete(prj); }
         }
     }
 }

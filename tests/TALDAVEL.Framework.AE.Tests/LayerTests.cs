@@ -54,6 +54,9 @@ namespace TALDAVEL.Framework.AE.Tests
             return new FeatureLayerClass { Name = "地类图斑", FeatureClass = fc.FeatureClass };
         }
 
+        // the OLE compound file signature a map document starts with
+        static readonly byte[] MxdBytes = { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 };
+
         static string[] Names(IEnumerable<IFeature> fs) => fs.Select(f => (string)f.get_Value(f.Fields.FindField("DLMC"))).OrderBy(s => s).ToArray();
 
         static List<DataTypeEntity> Entities() => new List<DataTypeEntity> {
@@ -105,6 +108,34 @@ namespace TALDAVEL.Framework.AE.Tests
             {
                 new EngineEditorClass().StopEditing(false);
             }
+        }
+
+        // Issue [I] 5: the engine editor drives the workspace's edit session and operations.
+        [Fact]
+        public void EngineEditor_DrivesTheWorkspaceEditSession()
+        {
+            IFeatureLayer layer = Parcels();
+            var editor = new EngineEditorClass();
+            Action add = () => new FeatureClassAPI(layer.FeatureClass).AddFeature(new List<K_Field> {
+                new K_Field { Name = "SHAPE", Type = esriFieldType.esriFieldTypeGeometry, Value = Square(300, 0, 10) } });
+            try
+            {
+                GeoDBAPI.BeginEngineEdited(new MapClass(), (IFeatureWorkspace)ws, new List<ILayer> { layer });
+                Assert.True(GeoDBAPI.IsBeingEdited((IFeatureWorkspace)ws));
+                add();
+                editor.AbortOperation();
+                Assert.Equal(2, layer.FeatureClass.FeatureCount(null));
+                editor.StartOperation();
+                add();
+                editor.StopOperation();
+                Assert.Equal(3, layer.FeatureClass.FeatureCount(null));
+            }
+            finally
+            {
+                editor.StopEditing(false);
+            }
+            Assert.False(GeoDBAPI.IsBeingEdited((IFeatureWorkspace)ws));
+            Assert.Equal(2, layer.FeatureClass.FeatureCount(null));
         }
 
         // ---- Feature datasets and annotation classes ----
@@ -180,9 +211,15 @@ namespace TALDAVEL.Framework.AE.Tests
         public void SerialzedPersist_LayerRoundTripsToSameClass()
         {
             IFeatureLayer layer = Parcels();
+            layer.Visible = false;
+            layer.MinimumScale = 50000;
+            layer.MaximumScale = 500;
             string xml = GeoDBAPI.SerialzedPersist(layer);
             var back = (IFeatureLayer)GeoDBAPI.DeSerialzedPersist(xml);
             Assert.Equal("地类图斑", back.Name);
+            // Issue [I] 6: visibility and scale range come back with the layer.
+            Assert.False(back.Visible);
+            Assert.Equal(new[] { 50000, 500.0 }, new[] { back.MinimumScale, back.MaximumScale });
             Assert.Equal("parcels", ((IDataset)back.FeatureClass).Name);
             Assert.Equal(2, back.FeatureClass.FeatureCount(null));
             Assert.Null(GeoDBAPI.DeSerialzedPersist("not xml at all"));
@@ -219,15 +256,18 @@ namespace TALDAVEL.Framework.AE.Tests
         [Fact]
         public void HookHelperExtension_MapControl()
         {
-            string mxd = Path.Combine(dir, "a.mxd"), txt = Path.Combine(dir, "a.txt");
-            File.WriteAllText(mxd, "");
-            File.WriteAllText(txt, "");
+            string mxd = Path.Combine(dir, "a.mxd"), txt = Path.Combine(dir, "a.txt"), textMxd = Path.Combine(dir, "text.mxd");
+            File.WriteAllBytes(mxd, MxdBytes);
+            File.WriteAllBytes(txt, MxdBytes);
+            File.WriteAllText(textMxd, "not a map document");
             var tool = new Tool();
             var control = new MapControlClass { CustomProperty = "cp", DocumentFilename = mxd, CurrentTool = tool };
             IHookHelper hook = new HookHelperClass { Hook = control };
             Assert.True(hook.CheckMxFile(mxd));
             Assert.False(hook.CheckMxFile(Path.Combine(dir, "missing.mxd")));
             Assert.False(hook.CheckMxFile(txt));
+            // Issue [I] 7: a text file named .mxd is not a map document.
+            Assert.False(hook.CheckMxFile(textMxd));
             Assert.Equal("cp", hook.GetCustomProperty());
             Assert.Equal(mxd, hook.GetDocumentFilename());
             Assert.Same(tool, control.GetCurrMapTool());
@@ -238,7 +278,7 @@ namespace TALDAVEL.Framework.AE.Tests
         public void HookHelperExtension_PageLayoutToolbarAndNull()
         {
             string mxd = Path.Combine(dir, "b.mxd");
-            File.WriteAllText(mxd, "");
+            File.WriteAllBytes(mxd, MxdBytes);
             IHookHelper page = new HookHelperClass { Hook = new PageLayoutControlClass { CustomProperty = 7, DocumentFilename = mxd } };
             Assert.True(page.CheckMxFile(mxd));
             Assert.Equal(7, page.GetCustomProperty());

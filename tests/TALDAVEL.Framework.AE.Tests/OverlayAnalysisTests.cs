@@ -323,11 +323,13 @@ namespace TALDAVEL.Framework.AE.Tests
             GPParamClass p = new GPParamClass { FirstFeatureLayer2 = OverlayFixture.Layer(fx.D), Where_clause = "DLMC = '水田'" };
             GeoprocessorHelper.SelectLayerByAttributeAnalysis(p);
 
-            SelectLayerByAttribute tool = new SelectLayerByAttribute { in_layer_or_view = p.FirstFeatureLayer2, selection_type = "NEW_SELECTION", where_clause = p.Where_clause };
-            IGeoProcessorResult result = GeoprocessorHelper.ExcuteGeoprocessor(new Geoprocessor(), tool);
-            IFeatureClass fc; IQueryFilter filter;
-            new GPUtilitiesClass().DecodeFeatureLayer((IGPValue)result.GetOutput(0), out fc, out filter);
-            Assert.Equal(new[] { "D1", "D2" }, new FeatureClassAPI(fc).QueryFeatures(filter).Select(f => (string)Value(f, "BH")).OrderBy(s => s));
+            // Issue [I] 1: the selection is left in the caller's layer.
+            ISelectionSet selection = ((IFeatureSelection)p.FirstFeatureLayer2).SelectionSet;
+            IEnumIDs ids = selection.IDs;
+            List<string> selected = new List<string>();
+            for (int oid = ids.Next(); oid != -1; oid = ids.Next()) selected.Add((string)Value(fx.D.GetFeature(oid), "BH"));
+            Assert.Equal(new[] { "D1", "D2" }, selected.OrderBy(s => s));
+            Assert.Equal(2, selection.Count);
 
             p.Where_clause = "NOSUCHFIELD = 1";
             Exception ex = Assert.Throws<Exception>(() => GeoprocessorHelper.SelectLayerByAttributeAnalysis(p));

@@ -1,5 +1,6 @@
 // Stand-in for ArcGIS Engine: Carto layer interfaces and FeatureLayerClass.
 using System;
+using System.Collections.Generic;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
@@ -47,6 +48,11 @@ namespace ESRI.ArcGIS.Carto
         IFeatureClass FeatureClass { get; set; }
     }
 
+    public interface IFeatureSelection
+    {
+        ISelectionSet SelectionSet { get; set; }
+    }
+
     public interface IIdentify
     {
         IArray Identify(IGeometry pGeom);
@@ -62,11 +68,12 @@ namespace ESRI.ArcGIS.Carto
         public object Row { get; set; }
     }
 
-    public class FeatureLayerClass : IFeatureLayer, IIdentify, ILayerDrawingProperties, ILayerEvents_Event
+    public class FeatureLayerClass : IFeatureLayer, IIdentify, ILayerDrawingProperties, ILayerEvents_Event, IFeatureSelection
     {
         private bool visible = true;
         private ISpatialReference spatialReference;
         public IFeatureClass FeatureClass { get; set; }
+        public ISelectionSet SelectionSet { get; set; } = new GdbSelectionSet(new List<int>());
         public string Name { get; set; }
         public bool Valid => FeatureClass != null;
         public bool Cached { get; set; }

@@ -1,4 +1,5 @@
-// Stand-in for ArcGIS Engine: the engine editor, one edit state per process shared by every EngineEditorClass.
+// Stand-in for ArcGIS Engine: the engine editor, one edit state per process shared by every EngineEditorClass;
+// it drives the edit session and operations of the workspace it edits.
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
 
@@ -16,6 +17,8 @@ namespace ESRI.ArcGIS.Controls
         esriEngineEditState EditState { get; }
         void StartEditing(IWorkspace workspace, IMap map);
         void StartOperation();
+        void StopOperation();
+        void AbortOperation();
         void StopEditing(bool saveChanges);
     }
 
@@ -43,19 +46,43 @@ namespace ESRI.ArcGIS.Controls
             {
                 EngineEditorClass.workspace = workspace;
                 EngineEditorClass.map = map;
+                (workspace as IWorkspaceEdit)?.StartEditing(true);
                 state = esriEngineEditState.esriEngineStateEditing;
             }
         }
 
         public void StartOperation()
         {
-            lock (Gate) inOperation = state == esriEngineEditState.esriEngineStateEditing;
+            lock (Gate)
+            {
+                inOperation = state == esriEngineEditState.esriEngineStateEditing;
+                if (inOperation) (workspace as IWorkspaceEdit)?.StartEditOperation();
+            }
+        }
+
+        public void StopOperation()
+        {
+            lock (Gate)
+            {
+                if (inOperation) (workspace as IWorkspaceEdit)?.StopEditOperation();
+                inOperation = false;
+            }
+        }
+
+        public void AbortOperation()
+        {
+            lock (Gate)
+            {
+                if (inOperation) (workspace as IWorkspaceEdit)?.AbortEditOperation();
+                inOperation = false;
+            }
         }
 
         public void StopEditing(bool saveChanges)
         {
             lock (Gate)
             {
+                (workspace as IWorkspaceEdit)?.StopEditing(saveChanges);
                 state = esriEngineEditState.esriEngineStateNotEditing;
                 workspace = null;
                 map = null;

@@ -1,5 +1,6 @@
 // Stand-in for ArcGIS Engine: hook helper and map/page layout/toolbar controls (property holders).
 using System.IO;
+using System.Linq;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.SystemUI;
 
@@ -31,11 +32,17 @@ namespace ESRI.ArcGIS.Controls
 
     internal static class MxDocument
     {
+        // a map document is an OLE compound file: it starts with this signature
+        private static readonly byte[] Signature = { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 };
+
         public static bool Check(string fileName)
         {
             if (string.IsNullOrEmpty(fileName) || !File.Exists(fileName)) return false;
             string ext = Path.GetExtension(fileName).ToLowerInvariant();
-            return ext == ".mxd" || ext == ".mxt" || ext == ".pmf";
+            if (ext != ".mxd" && ext != ".mxt" && ext != ".pmf") return false;
+            byte[] head = new byte[Signature.Length];
+            using (FileStream stream = File.OpenRead(fileName))
+                return stream.Read(head, 0, head.Length) == head.Length && head.SequenceEqual(Signature);
         }
     }
 

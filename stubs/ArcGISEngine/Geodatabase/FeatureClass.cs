@@ -404,6 +404,17 @@ namespace ESRI.ArcGIS.Geodatabase
         public IIndex Next() => i < list.Count ? list[i++] : null;
     }
 
+    // A selection by OID; each IDs is a new enumeration over it, giving -1 at the end.
+    internal class GdbSelectionSet : ISelectionSet, IEnumIDs
+    {
+        private readonly List<int> oids; private int i;
+        internal GdbSelectionSet(List<int> oids) { this.oids = oids; }
+        public int Count => oids.Count;
+        public IEnumIDs IDs => new GdbSelectionSet(oids);
+        public void Reset() => i = 0;
+        public int Next() => i < oids.Count ? oids[i++] : -1;
+    }
+
     public class EnumFeatureGeometryClass : IEnumGeometry, IEnumGeometryBind
     {
         private List<IGeometry> shapes = new List<IGeometry>();

@@ -403,6 +403,18 @@ namespace ESRI.ArcGIS.Geodatabase
         string ShapeFieldName { get; }
     }
 
+    public interface ISelectionSet
+    {
+        int Count { get; }
+        IEnumIDs IDs { get; }
+    }
+
+    public interface IEnumIDs
+    {
+        int Next();
+        void Reset();
+    }
+
     public interface IEnumGeometryBind
     {
         void BindGeometrySource(IQueryFilter outputFilter, object source);

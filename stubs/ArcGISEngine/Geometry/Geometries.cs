@@ -155,6 +155,7 @@ namespace ESRI.ArcGIS.Geometry
     {
         internal List<CurvePartBase> Parts = new List<CurvePartBase>();
         internal abstract CurvePartBase NewPart();
+        internal bool HasZeroLengthSegment { get { return Parts.Any(p => Enumerable.Range(1, Math.Max(0, p.Pts.Count - 1)).Any(i => p.Pts[i].SameXY(p.Pts[i - 1]))); } }
         public override bool IsEmpty { get { return Parts.All(p => p.Pts.Count == 0); } }
         internal override IEnumerable<PointClass> Points() { return Parts.SelectMany(p => p.Pts); }
         internal override GeometryBase CloneGeometry()
@@ -304,10 +305,7 @@ namespace ESRI.ArcGIS.Geometry
     {
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryPolyline; } }
         internal override CurvePartBase NewPart() { return new PathClass(); }
-        public override bool IsSimple
-        {
-            get { return Parts.All(p => p.Pts.Count >= 2 && Enumerable.Range(1, p.Pts.Count - 1).All(i => !p.Pts[i].SameXY(p.Pts[i - 1]))); }
-        }
+        public override bool IsSimple { get { return Parts.All(p => p.Pts.Count >= 2) && !HasZeroLengthSegment; } }
         public override void Simplify()
         {
             foreach (var p in Parts)
@@ -321,7 +319,15 @@ namespace ESRI.ArcGIS.Geometry
     {
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryPolygon; } }
         internal override CurvePartBase NewPart() { return new RingClass(); }
-        public override bool IsSimple { get { return IsEmpty || Nts().IsValid; } }
+        // the engine's rules beside validity: outer rings clockwise, holes counter-clockwise, no zero-length segment
+        public override bool IsSimple
+        {
+            get
+            {
+                return IsEmpty || Nts().IsValid && !HasZeroLengthSegment
+                    && NtsConverter.GroupRings(Parts.Cast<Ring>().ToList()).All(g => g.Key.SignedArea() < 0 && g.Value.All(h => h.SignedArea() > 0));
+            }
+        }
         public override void Simplify()
         {
             if (!IsEmpty) Assign(Result(NetTopologySuite.Geometries.Utilities.GeometryFixer.Fix(Nts()), esriGeometryType.esriGeometryPolygon));

@@ -23,9 +23,11 @@ namespace ESRI.ArcGIS.Geometry
             return p == null ? 0 : p.Number(1);
         }
 
+        // numbers are written in one canonical form, however they were read
         public override string ToString()
         {
-            return Key + "[" + string.Join(",", Args.Select(a => a.ToString())) + "]";
+            return Key + "[" + string.Join(",", Args.Select(a => a is string s && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double v)
+                ? SpatialReferenceWkt.Num(v) : a.ToString())) + "]";
         }
     }
 
@@ -77,7 +79,7 @@ namespace ESRI.ArcGIS.Geometry
                 + Num(cm) + "],PARAMETER[\"Scale_Factor\",1.0],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]";
         }
 
-        private static string Num(double v)
+        internal static string Num(double v)
         {
             var s = v.ToString("R", CultureInfo.InvariantCulture);
             return s.Contains(".") || s.Contains("E") ? s : s + ".0";

@@ -523,6 +523,7 @@ namespace ESRI.ArcGIS.Geoprocessor
             IQueryFilter filter = new QueryFilterClass();
             filter.WhereClause = fc.OIDFieldName + " IN (" + (list.Count == 0 ? "-1" : string.Join(",", list)) + ")";
             Message(list.Count + " features selected.");
+            if (layer is IFeatureSelection) ((IFeatureSelection)layer).SelectionSet = new GdbSelectionSet(list);
             return new GPSelection(layer is IFeatureLayer ? layer : fc, filter);
         }
 

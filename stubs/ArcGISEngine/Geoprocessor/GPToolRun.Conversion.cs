@@ -348,8 +348,14 @@ namespace ESRI.ArcGIS.Geoprocessor
         {
             if (a.IsClosed || b.IsClosed) return null;
             Coordinate[] ca = a.Coordinates, cb = b.Coordinates;
-            if (ca[0].Equals2D(cb[0]) || ca[0].Equals2D(cb[cb.Length - 1])) Array.Reverse(ca = (Coordinate[])ca.Clone());
-            if (ca[ca.Length - 1].Equals2D(cb[cb.Length - 1])) Array.Reverse(cb = (Coordinate[])cb.Clone());
+            // head to tail without reversing where the pieces allow it, so the line keeps their direction
+            bool aThenB = ca[ca.Length - 1].Equals2D(cb[0]);
+            if (!aThenB && cb[cb.Length - 1].Equals2D(ca[0])) { ca = cb; cb = a.Coordinates; }
+            else if (!aThenB)
+            {
+                if (ca[0].Equals2D(cb[0]) || ca[0].Equals2D(cb[cb.Length - 1])) Array.Reverse(ca = (Coordinate[])ca.Clone());
+                if (ca[ca.Length - 1].Equals2D(cb[cb.Length - 1])) Array.Reverse(cb = (Coordinate[])cb.Clone());
+            }
             if (!ca[ca.Length - 1].Equals2D(cb[0]) || degree[cb[0]] != 2) return null;
             return a.Factory.CreateLineString(ca.Concat(cb.Skip(1)).ToArray());
         }

@@ -1,5 +1,5 @@
-// Stand-in for ArcGIS Engine: XMLSerializerClass / XMLPersistedObjectClass. A feature layer is written as its name, workspace path
-// and class name and reopened from the workspace registry; IPersistStream objects as their stream; other values as their XML text.
+// Stand-in for ArcGIS Engine: XMLSerializerClass / XMLPersistedObjectClass. A feature layer is written as its name, visibility, scale
+// range, workspace path and class name and reopened from the workspace registry; IPersistStream objects as their stream; other values as their XML text.
 using System;
 using System.Globalization;
 using System.IO;
@@ -41,7 +41,8 @@ namespace ESRI.ArcGIS.esriSystem
                     return new XElement("XMLPersistedObject", ToXml(po.Object));
                 case IFeatureLayer layer:
                     IDataset ds = (IDataset)layer.FeatureClass;
-                    return new XElement("FeatureLayer", new XElement("Name", layer.Name),
+                    return new XElement("FeatureLayer", new XElement("Name", layer.Name), new XElement("Visible", layer.Visible),
+                        new XElement("MinimumScale", layer.MinimumScale), new XElement("MaximumScale", layer.MaximumScale),
                         new XElement("WorkspacePath", ds.Workspace.PathName), new XElement("ClassName", ds.Name));
                 case IPersistStream ps:
                     var blob = new MemoryBlobStreamClass();
@@ -69,7 +70,8 @@ namespace ESRI.ArcGIS.esriSystem
                     string path = (string)e.Element("WorkspacePath");
                     IFeatureWorkspace fws = WorkspaceRegistry.Find(path) as IFeatureWorkspace
                         ?? throw new InvalidOperationException("Workspace not open: " + path);
-                    return new FeatureLayerClass { Name = (string)e.Element("Name"), FeatureClass = fws.OpenFeatureClass((string)e.Element("ClassName")) };
+                    return new FeatureLayerClass { Name = (string)e.Element("Name"), Visible = (bool)e.Element("Visible"), MinimumScale = (double)e.Element("MinimumScale"),
+                        MaximumScale = (double)e.Element("MaximumScale"), FeatureClass = fws.OpenFeatureClass((string)e.Element("ClassName")) };
                 case "PersistStream":
                     var ps = (IPersistStream)Activator.CreateInstance(Type.GetType((string)e.Attribute("type"), true));
                     var blob = new MemoryBlobStreamClass();
