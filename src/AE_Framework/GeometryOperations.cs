@@ -302,13 +302,10 @@ namespace TALDAVEL.Framework.AE
         public static IPoint GetPoint(IPoint A, double distance, double angle)
         {
             IPoint newPoint = null;
-            if (A.X > distance || A.Y > distance)
-            {
-                double oriAngle = (180 - angle) * Math.PI / 180;
-                newPoint = new PointClass();
-                newPoint.X = A.X + distance * Math.Sin(oriAngle);
-                newPoint.Y = A.Y - distance * Math.Cos(oriAngle);
-            }
+            double oriAngle = (180 - angle) * Math.PI / 180;
+            newPoint = new PointClass();
+            newPoint.X = A.X + distance * Math.Sin(oriAngle);
+            newPoint.Y = A.Y - distance * Math.Cos(oriAngle);
             return newPoint;
         }
         /// <summary>

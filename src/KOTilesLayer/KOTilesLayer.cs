@@ -166,7 +166,7 @@ namespace TALDAVEL.Framework.AE
         /// <param name="TrackCancel"></param>
         public void Draw(esriDrawPhase DrawPhase, ESRI.ArcGIS.Display.IDisplay Display, ITrackCancel TrackCancel)
         {
-            if (!this.Visible)
+            if (!this.Visible || !this.Valid)
                 return;
             if (DrawPhase == esriDrawPhase.esriDPGeography)
             {
@@ -404,7 +404,7 @@ namespace TALDAVEL.Framework.AE
         {
             get
             {
-                return true;
+                return conn != null;
             }
         }
         public bool Visible

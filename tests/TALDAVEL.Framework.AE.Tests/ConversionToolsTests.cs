@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
@@ -193,7 +194,8 @@ namespace TALDAVEL.Framework.AE.Tests
         public void FeatureToPointGP_CentroidOrInside_ThroughExecuteAsync()
         {
             IFeatureClass l = NewClass("lshape", esriGeometryType.esriGeometryPolygon, 4527, (Poly(0, 0, 0, 10, 2, 10, 2, 2, 10, 2, 10, 0), "L"));
-            GeoprocessorHelper.FeatureToPointGP(new Geoprocessor(), PathOf("lshape"), PathOf("centroid"));
+            // Issue [J] 12: the message notifications of the asynchronous run do not stop it.
+            Assert.True(Task.Run(() => GeoprocessorHelper.FeatureToPointGP(new Geoprocessor(), PathOf("lshape"), PathOf("centroid"))).Wait(60000));
             GeoprocessorHelper.FeatureToPointGP(new Geoprocessor(), l, PathOf("inside"), "INSIDE");
             IPoint c = Pt(Assert.Single(All(Open(Gdb(), "centroid"))));
             Assert.Equal(X0 + 116.0 / 36, c.X, 6);

@@ -48,6 +48,29 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.InRange(area, CellArea - 1, CellArea + 1);
         }
 
+        // GaussPrjBase leaves its ellipsoid to a derived class: here CGCS2000's.
+        class Cgcs2000Base : GaussPrjBase
+        {
+            public Cgcs2000Base()
+            {
+                decimal e = 0.0066943800229M;
+                bRadius = 6356752.31414036M;
+                ParamA = 1 + 0.5M * e + 0.375M * e * e + 0.3125M * e * e * e + 0.2734375M * e * e * e * e;
+                ParamB = e / 6 + 0.1875M * e * e + 0.1875M * e * e * e + 0.1822916666666666666666666667M * e * e * e * e;
+                ParamC = 0.0375M * e * e + 0.0625M * e * e * e + 0.078125M * e * e * e * e;
+                ParamD = 0.0089285714285714285714285714M * e * e * e + 0.01953125M * e * e * e * e;
+                ParamE = 0.0021701388888888888888888889M * e * e * e * e;
+            }
+        }
+
+        // Issue [J] 5: CalcTFArea reads latitudes in degrees, as it reads longitudes.
+        [Fact]
+        public void GaussPrjBase_CalcTFArea_OneDegreeCell_MatchesExactEllipsoidArea()
+        {
+            var ring = (IPointCollection)((IGeometryCollection)Square(Gcs2000, 117, 30, 1)).get_Geometry(0);
+            Assert.InRange((double)Math.Abs(new Cgcs2000Base().CalcTFArea(ring)), CellArea - 1, CellArea + 1);
+        }
+
         [Fact]
         public void Refusals_UnknownSystemAndForeignDatum_GiveMinusOne()
         {

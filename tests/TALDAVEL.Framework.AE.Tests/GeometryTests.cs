@@ -140,7 +140,10 @@ namespace TALDAVEL.Framework.AE.Tests
             var p = GeometryOperations.GetPoint(Pt(100, 100), 10, 90);
             Assert.Equal(110, p.X, 9);
             Assert.Equal(100, p.Y, 9);
-            Assert.Null(GeometryOperations.GetPoint(Pt(5, 5), 10, 90));
+            // Issue [J] 2: a point within the distance of the origin is offset too.
+            p = GeometryOperations.GetPoint(Pt(5, 5), 10, 90);
+            Assert.Equal(15, p.X, 9);
+            Assert.Equal(5, p.Y, 9);
             var corner = GeometryOperations.getParallelPoint(Pt(100, 100), Pt(200, 100), Pt(200, 200), 5);
             Assert.Equal(195, corner.X, 9);
             Assert.Equal(105, corner.Y, 9);
@@ -246,6 +249,11 @@ namespace TALDAVEL.Framework.AE.Tests
             var polygon = FeatureAPI.ConstructPolygonFromPolyline((IPolyline)Line(0, 0, 0, 10, 10, 10, 10, 0, 0, 0));
             Assert.Equal(esriGeometryType.esriGeometryPolygon, polygon.GeometryType);
             Assert.Equal(100, Area(polygon), 9);
+            // Issue [J] 4: each part of a two-part polyline becomes a ring of its own.
+            var twoParts = "{\"paths\":[[[0,0],[0,10],[10,10],[10,0],[0,0]],[[20,0],[20,10],[30,10],[30,0],[20,0]]]}".ToGeometry(true, esriGeometryType.esriGeometryPolyline);
+            var rings = (IGeometryCollection)FeatureAPI.ConstructPolygonFromPolyline((IPolyline)twoParts);
+            Assert.Equal(2, rings.GeometryCount);
+            Assert.Equal(200, Area((IGeometry)rings), 9);
             var square = Square(0, 0, 10);
             var same = square;
             Assert.False(FeatureAPI.ArcToPolyline(ref same));

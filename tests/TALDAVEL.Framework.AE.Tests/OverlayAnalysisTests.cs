@@ -272,6 +272,10 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(2, Rows(multi).Count);
             Assert.Equal(200.0, Convert.ToDouble(Value(paddy, "SUM_TBMJ")));
             Assert.Equal(200, Area(paddy), 6);
+
+            // Issue [J] 10: a failed dissolve reaches the caller.
+            p.ListDissolveFiledName = new List<string> { "NOSUCHFIELD" };
+            Assert.Contains("NOSUCHFIELD", Assert.Throws<Exception>(() => GeoprocessorHelper.DissolveAnalysis(p, ref single)).Message);
         }
 
         [Fact]
@@ -344,6 +348,10 @@ namespace TALDAVEL.Framework.AE.Tests
             IFeatureLayer layer = null;
             GeoprocessorHelper.MakeFeatureLayer(p, ref layer);
             Assert.Same(fx.Q, layer.FeatureClass);
+
+            // Issue [J] 11: a failed make-layer reaches the caller.
+            p.FirstFeatureClassPath = fx.Gdb + "/NoSuchClass";
+            Assert.Contains("NoSuchClass", Assert.Throws<Exception>(() => GeoprocessorHelper.MakeFeatureLayer(p, ref layer)).Message);
         }
 
         [Fact]

@@ -111,6 +111,10 @@ namespace TALDAVEL.Framework.AE.Tests
             Assert.Equal(string.Empty, layer.DBPath);
             Assert.Null(layer.Extent);
             Assert.Null(layer.SpatialReference);
+            // Issue [J] 9: the layer is not valid, and drawing it draws nothing.
+            Assert.False(layer.Valid);
+            var (bmp, white) = DrawOnDisplay(layer, esriDrawPhase.esriDPGeography);
+            SameColor(white, bmp.GetPixel(75, 25));
         }
 
         [Fact]

@@ -70,7 +70,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
 
                 tool.in_features = pInputFeautres;
                 tool.out_cover = pOutputPath;
-                tool.precision = "true";
+                tool.precision = "DOUBLE";
 
 
                 IGeoProcessorResult tGeoResult =
@@ -139,7 +139,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
                 else parameters.Add("FLAT");
                 parameters.Add(pQSGXSJPath);
                 IGeoProcessorResult tGeoResult = (IGeoProcessorResult)geoProcessor.Execute("XZDWToPolygon", parameters, null);
-                if (tGeoResult != null && tGeoResult.Status != esriJobStatus.esriJobSucceeded)
+                if (tGeoResult == null || tGeoResult.Status != esriJobStatus.esriJobSucceeded)
                 {
                     // 获得失败信息
                     string err = "";
@@ -150,6 +150,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
                             err = err + "$" + geoProcessor.GetMessage(Count) + "\n\n";
                         }
                     }
+                    throw new Exception(err);
                 }
             }
             catch (Exception ex)
@@ -196,7 +197,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
                 parameters.Add(paramClass.TempGDBPath);
 
                 IGeoProcessorResult tGeoResult = (IGeoProcessorResult)geoProcessor.Execute("BGTB_YCL", parameters, null);
-                if (tGeoResult != null && tGeoResult.Status != esriJobStatus.esriJobSucceeded)
+                if (tGeoResult == null || tGeoResult.Status != esriJobStatus.esriJobSucceeded)
                 {
                     // 获得失败信息
                     string err = "";
@@ -207,6 +208,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
                             err = err + "$" + geoProcessor.GetMessage(Count) + "\n\n";
                         }
                     }
+                    throw new Exception(err);
                 }
             }
             catch (Exception ex)
@@ -1014,6 +1016,11 @@ namespace TALDAVEL.Framework.AE.GPHelper
                     object error = null;
                     throw new Exception(geoprocessor.GetMessages(ref error));
                 }
+                if (tGeoResult == null || tGeoResult.Status != esriJobStatus.esriJobSucceeded)
+                {
+                    // 获得失败信息
+                    throw new Exception(ReturnMessages(geoprocessor));
+                }
 
                 if (paramClass.IsGetOutPutFeature && tGeoResult != null && tGeoResult.Status == esriJobStatus.esriJobSucceeded)
                 {
@@ -1068,6 +1075,11 @@ namespace TALDAVEL.Framework.AE.GPHelper
                 {
                     object error = null;
                     throw new Exception(geoprocessor.GetMessages(ref error));
+                }
+                if (tGeoResult == null || tGeoResult.Status != esriJobStatus.esriJobSucceeded)
+                {
+                    // 获得失败信息
+                    throw new Exception(ReturnMessages(geoprocessor));
                 }
 
                 if (paramClass.IsGetOutPutFeature && tGeoResult != null && tGeoResult.Status == esriJobStatus.esriJobSucceeded)
@@ -1509,7 +1521,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
                 case ProgressChangedType.Succeeded:
                     break;
                 default:
-                    throw new System.ApplicationException("unexpected ProgressChangedEventsArgs.ProgressChangedType");
+                    break;
             }
         }
         private static void MGP_ToolExecuted(object sender, ToolExecutedEventArgs e)

@@ -498,7 +498,7 @@ namespace TALDAVEL.Framework.AE
                     for (int i = 0; i < _DefFeature.Fields.FieldCount; i++)
                     {
                         IField field1 = _DefFeature.Fields.get_Field(i);
-                        if (field1.Name.ToUpper() != "SHAPE")
+                        if (field1.Editable && field1.Name.ToUpper() != "SHAPE")
                         {
                             int index = pFeature.Fields.FindField(field1.Name.ToString());
                             if (index != -1 && pFeature.Fields.get_Field(index).Type == field1.Type)

@@ -916,13 +916,14 @@ namespace TALDAVEL.Framework.AE
                     return pPolygon as IGeometry;
 
                 IGeometryCollection pTempGeoCol = pPolyline as IGeometryCollection;
-                ISegmentCollection pSegColl = new RingClass();
+                ISegmentCollection pSegColl = null;
                 ISegment pSegment = null;
                 object Missing = Type.Missing;
 
                 for (int i = 0; i < pTempGeoCol.GeometryCount; i++)
                 {
                     ISegmentCollection pTempSegCol = pTempGeoCol.get_Geometry(i) as ISegmentCollection;
+                    pSegColl = new RingClass();
                     for (int j = 0; j < pTempSegCol.SegmentCount; j++)
                     {
                         pSegment = pTempSegCol.get_Segment(j);

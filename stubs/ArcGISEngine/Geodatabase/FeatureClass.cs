@@ -294,7 +294,7 @@ namespace ESRI.ArcGIS.Geodatabase
         private object[] Vals { get { if (values.Length < cls.fields.FieldCount) Array.Resize(ref values, cls.fields.FieldCount); return values; } }
         public IFields Fields => cls.Fields;
         public object get_Value(int index) => Vals[index] ?? DBNull.Value;
-        public void set_Value(int index, object value) { if (index != cls.OidIndex) Vals[index] = index == cls.ShapeIndex ? value : cls.ToColumn(index, value); }
+        public void set_Value(int index, object value) { if (index == cls.OidIndex) throw new InvalidOperationException("The field is not editable."); Vals[index] = index == cls.ShapeIndex ? value : cls.ToColumn(index, value); }
         public int OID => oid;
         public IObjectClass Class => (IObjectClass)cls.Owner;
         public IGeometry Shape { get => cls.ShapeIndex < 0 ? null : Vals[cls.ShapeIndex] as IGeometry; set { if (cls.ShapeIndex >= 0) Vals[cls.ShapeIndex] = value; } }

@@ -143,7 +143,7 @@ namespace ESRI.ArcGIS.Geodatabase
         public esriWorkspaceType Type =>
             Kind == WorkspaceKind.FileGdb ? esriWorkspaceType.esriFileDatabaseWorkspace :
             Kind == WorkspaceKind.Sde ? esriWorkspaceType.esriRemoteDatabaseWorkspace :
-            Kind == WorkspaceKind.Cad || Kind == WorkspaceKind.Raster ? esriWorkspaceType.esriFileSystemWorkspace : esriWorkspaceType.esriLocalDatabaseWorkspace;
+            Kind == WorkspaceKind.Cad || Kind == WorkspaceKind.Raster || Kind == WorkspaceKind.Shapefile ? esriWorkspaceType.esriFileSystemWorkspace : esriWorkspaceType.esriLocalDatabaseWorkspace;
 
         internal string Category(string what)
         {

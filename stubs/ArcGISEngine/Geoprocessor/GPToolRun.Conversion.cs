@@ -157,6 +157,8 @@ namespace ESRI.ArcGIS.Geoprocessor
 
         internal void RunFeatureclassToCoverage(FeatureclassToCoverage t)
         {
+            string precision = Text(t.precision).ToUpperInvariant();
+            if (precision.Length > 0 && precision != "DOUBLE" && precision != "SINGLE") Fail("ERROR 000800: The value " + precision + " is not a member of DOUBLE | SINGLE.");
             List<IFeatureClass> inputs = InputFeatureClasses(t.in_features);
             IWorkspace ws = FolderWorkspace(t.out_cover);
             foreach (IFeatureClass fc in inputs) CopyFeatureClass(fc, JoinPath(t.out_cover, ClassName(fc)), null, null);

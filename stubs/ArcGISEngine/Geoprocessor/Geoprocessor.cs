@@ -45,6 +45,7 @@ namespace ESRI.ArcGIS.Geoprocessor
             {
                 ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(result, ProgressChangedType.Progress));
                 Run(process, result);
+                ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(result, ProgressChangedType.Message));
                 ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(result,
                     result.Status == esriJobStatus.esriJobSucceeded ? ProgressChangedType.Succeeded : ProgressChangedType.Failed));
                 ToolExecuted?.Invoke(this, new ToolExecutedEventArgs(result));

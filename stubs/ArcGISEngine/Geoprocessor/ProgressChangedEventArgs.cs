@@ -7,6 +7,7 @@ namespace ESRI.ArcGIS.Geoprocessor
     public enum ProgressChangedType
     {
         Failed,
+        Message,
         Progress,
         Succeeded
     }

@@ -800,6 +800,7 @@ namespace TALDAVEL.Framework.AE
             //获取当前要素类的工作空间类型（File，ArcSDE，Access）
             switch (workspace.Workspace.Type)
             {
+                case esriWorkspaceType.esriFileSystemWorkspace:
                 case esriWorkspaceType.esriLocalDatabaseWorkspace:
                     if (workspace.Category.ToLower().Replace(" ", "").Contains("shapefile"))
                     {
@@ -1108,10 +1109,6 @@ namespace TALDAVEL.Framework.AE
             catch (Exception ex)
             {
                 throw ex;
-            }
-            finally
-            {
-                ComReleaser.ReleaseCOMObject(pWorkspace);
             }
         }
 

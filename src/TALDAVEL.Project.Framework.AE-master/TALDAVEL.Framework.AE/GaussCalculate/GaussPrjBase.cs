@@ -289,9 +289,9 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                     pPoint1 = PointCollection.get_Point(I + 1);
                     //计算两个点生成的矩形面积之和（衡量不准确）
                     Area = Area +
-                       TFArea(ExtendMethd.RoundWithZero((Convert.ToDecimal(pPoint.Y)), 3),    // 精度问题，我们保留带零的三位小数
+                       TFArea(TransDegreeToArc(ExtendMethd.RoundWithZero((Convert.ToDecimal(pPoint.Y)), 3)),    // 精度问题，我们保留带零的三位小数
                               ExtendMethd.RoundWithZero((Convert.ToDecimal(pPoint.X)), 3),
-                              ExtendMethd.RoundWithZero((Convert.ToDecimal(pPoint1.Y)), 3),
+                              TransDegreeToArc(ExtendMethd.RoundWithZero((Convert.ToDecimal(pPoint1.Y)), 3)),
                               ExtendMethd.RoundWithZero((Convert.ToDecimal(pPoint1.X)), 3));
                 }
                 return Area;
