@@ -144,11 +144,10 @@ namespace TALDAVEL.Framework.AE
                 object missing1 = System.Type.Missing;
                 pPointCollection.AddPoint(myPArray.get_Element(i), ref missing, ref missing1);
             }
-            IPointCollection myPCol = pPointCollection;
             IPoint myPoint = myPArray.get_Element(0);
             object o = System.Type.Missing;
             object o2 = System.Type.Missing;
-            myPCol.AddPoint(myPoint, ref o, ref o2);
+            pPointCollection.AddPoint(myPoint, ref o, ref o2);
             return pPointCollection as IPolygon;
         }
         /// <summary>
@@ -281,16 +280,15 @@ namespace TALDAVEL.Framework.AE
 
             //distancePB确保PI-m==distancep0P1
             double distancePB = distance / Math.Sin(k);
-            double cosa = Math.Sin(k3);
-            double sina = Math.Cos(k3);
-            x = p1.Y + distancePB * cosa;
-            y = p1.X + distancePB * sina;
-            IPoint P = new PointClass()
+            double sina = Math.Sin(k3);
+            double cosa = Math.Cos(k3);
+            y = p1.Y + distancePB * sina;
+            x = p1.X + distancePB * cosa;
+            return new PointClass()
             {
-                X = y,
-                Y = x
+                X = x,
+                Y = y
             };
-            return P;
         }
         /// <summary>
         ///  计算新坐标点

@@ -21,7 +21,7 @@ namespace TALDAVEL.Framework.AE.ExtensionMethod
         {
             try
             {
-                string sname = polygon.SpatialReference.Name.ToString().ToUpper();
+                string sname = polygon.SpatialReference.Name.ToUpper();
                  TALDAVEL.Framework.AE.GaussCalculate.ICoordinate coord = TALDAVEL.Framework.AE.GaussCalculate.CoordinateFactory.CreateCoordinate();
                 if (sname.Contains("XIAN_1980") || sname.Contains("XIAN1980"))
                 {
@@ -44,8 +44,7 @@ namespace TALDAVEL.Framework.AE.ExtensionMethod
                     return -1;
                 }
 
-                IGeometry geometry = polygon as IGeometry;
-                return Math.Round(coord.CalculateTerranArea(geometry), 2, MidpointRounding.AwayFromZero);
+                return Math.Round(coord.CalculateTerranArea(polygon), 2, MidpointRounding.AwayFromZero);
 
             }
             catch (Exception ex)
@@ -63,10 +62,9 @@ namespace TALDAVEL.Framework.AE.ExtensionMethod
         {
             try
             {
-                string sname = polygon.SpatialReference.Name.ToString().ToUpper();
+                string sname = polygon.SpatialReference.Name.ToUpper();
                 TALDAVEL.Framework.AE.GaussCalculate.ICoordinate2 coord = TALDAVEL.Framework.AE.GaussCalculate.CoordinateFactory.CreateCoordinateGlod();
-                IGeometry geometry = polygon as IGeometry;
-                return Math.Round(coord.CalculateTerranArea(geometry), 2, MidpointRounding.AwayFromZero);
+                return Math.Round(coord.CalculateTerranArea(polygon), 2, MidpointRounding.AwayFromZero);
 
             }
             catch (Exception ex)
