@@ -205,13 +205,13 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
         {
             //x y 数据类型与标准差一样
             decimal YY = y - (decimal)500000.0 - BH * 1000000;
-            decimal R = k0 * x;
-            decimal Sin = Convert.ToDecimal(Math.Sin((double)R));
+            decimal beta = k0 * x;
+            decimal sinBeta = Convert.ToDecimal(Math.Sin((double)beta));
 
-            decimal BF = R + Convert.ToDecimal(Math.Cos((double)R)) *
-                             (k1 * Sin - k2 * Sin * Sin * Sin
-                              + k3 * Sin * Sin * Sin * Sin * Sin
-                              - k4 * Sin * Sin * Sin * Sin * Sin * Sin * Sin);
+            decimal BF = beta + Convert.ToDecimal(Math.Cos((double)beta)) *
+                             (k1 * sinBeta - k2 * sinBeta * sinBeta * sinBeta
+                              + k3 * sinBeta * sinBeta * sinBeta * sinBeta * sinBeta
+                              - k4 * sinBeta * sinBeta * sinBeta * sinBeta * sinBeta * sinBeta * sinBeta);
             getB(YY, BF, center, out B, out L);
         }
 

@@ -238,15 +238,15 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
         public void ComputeXYGeo(decimal x, decimal y, out decimal B, out decimal L, decimal center, decimal DH)
         {
             decimal y0 = y - 500000 - DH * 1000000;
-            decimal IS3001 = k0 * x;
-            decimal sinIS3001 = Convert.ToDecimal(Math.Sin(Convert.ToDouble(IS3001)));
-            decimal cosIS3001 = Convert.ToDecimal(Math.Cos(Convert.ToDouble(IS3001)));
+            decimal beta = k0 * x;
+            decimal sinBeta = Convert.ToDecimal(Math.Sin(Convert.ToDouble(beta)));
+            decimal cosBeta = Convert.ToDecimal(Math.Cos(Convert.ToDouble(beta)));
 
-            decimal BF = IS3001 + (cosIS3001) * (
-                      k1 * (sinIS3001) -
-                      k2 * (sinIS3001) * (sinIS3001) * (sinIS3001) +
-                      k3 * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) -
-                      k4 * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001));
+            decimal BF = beta + (cosBeta) * (
+                      k1 * (sinBeta) -
+                      k2 * (sinBeta) * (sinBeta) * (sinBeta) +
+                      k3 * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) -
+                      k4 * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta));
             decimal tanBf = Convert.ToDecimal(Math.Tan(Convert.ToDouble(BF)));
             decimal cosBf = Convert.ToDecimal(Math.Cos(Convert.ToDouble(BF)));
             decimal vv = (cosBf) * ParaE2 * (cosBf);
@@ -277,15 +277,15 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
         public void ComputeXYGeo2(decimal x, decimal y, out decimal B, out decimal L, decimal center, decimal DH)
         {
             decimal y0 = y - 500000 - DH * 1000000;
-            decimal IS3001 = k0 * x;
-            decimal sinIS3001 = Convert.ToDecimal(Math.Sin(Convert.ToDouble(IS3001)));
-            decimal cosIS3001 = Convert.ToDecimal(Math.Cos(Convert.ToDouble(IS3001)));
+            decimal beta = k0 * x;
+            decimal sinBeta = Convert.ToDecimal(Math.Sin(Convert.ToDouble(beta)));
+            decimal cosBeta = Convert.ToDecimal(Math.Cos(Convert.ToDouble(beta)));
 
-            decimal BF = IS3001 + (cosIS3001) * (
-                      k1 * (sinIS3001) -
-                      k2 * (sinIS3001) * (sinIS3001) * (sinIS3001) +
-                      k3 * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) -
-                      k4 * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001) * (sinIS3001));
+            decimal BF = beta + (cosBeta) * (
+                      k1 * (sinBeta) -
+                      k2 * (sinBeta) * (sinBeta) * (sinBeta) +
+                      k3 * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) -
+                      k4 * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta) * (sinBeta));
             decimal tanBf = Convert.ToDecimal(Math.Tan(Convert.ToDouble(BF)));
             decimal cosBf = Convert.ToDecimal(Math.Cos(Convert.ToDouble(BF)));
             decimal vv = (cosBf) * ParaE2 * (cosBf);
