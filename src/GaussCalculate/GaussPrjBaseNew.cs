@@ -49,7 +49,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
         {
             try
             {
-                IPointCollection point = null;
+                IPointCollection pointCollection = null;
                 decimal area = 0;
                 decimal sigarea = 0;
                 decimal dh;
@@ -62,7 +62,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                 }
                 IProjectedCoordinateSystem PCSystem = PointsSref as IProjectedCoordinateSystem;
                 double F_E = PCSystem.FalseEasting;
-                decimal a = decimal.Parse((PCSystem.get_CentralMeridian(true)).ToString());
+                decimal centerL = decimal.Parse((PCSystem.get_CentralMeridian(true)).ToString());
                 //投影带号，这里获取到的不是百万 eg:20,38
                 if (F_E > 500000)
                 {
@@ -76,12 +76,12 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                     int polycount = pGeoCol.GeometryCount;
                     for (int i = 0; i < polycount; i++)
                     {
-                        point = pGeoCol.get_Geometry(i) as IPointCollection;
-                        double x = point.get_Point(0).X;
+                        pointCollection = pGeoCol.get_Geometry(i) as IPointCollection;
+                        double x = pointCollection.get_Point(0).X;
                         //没有带号，或者已经为基线带且矢径个数小于等于6位数
                         if ((((int)x).ToString().Length <= 6))
                         {
-                            sigarea = this.CalcEllipseArea(point, a, 0);
+                            sigarea = this.CalcEllipseArea(pointCollection, centerL, 0);
                         }
                         //矢径数量大于6位
                         else if ((((int)x).ToString().Length > 6))
@@ -93,10 +93,9 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                             catch
                             {
                                 int xx = (int)x;
-                                int lenth = (int)x;
-                                dh = System.Convert.ToDecimal(xx.ToString().Substring(0, lenth.ToString().Length - 6));
+                                dh = System.Convert.ToDecimal(xx.ToString().Substring(0, xx.ToString().Length - 6));
                             }
-                            sigarea = this.CalcEllipseArea(point, a, dh);
+                            sigarea = this.CalcEllipseArea(pointCollection, centerL, dh);
                         }
 
                         area = area + sigarea;
@@ -104,11 +103,11 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                 }
                 else
                 {
-                    point = pGeometry as IPointCollection;
-                    double x = point.get_Point(0).X;
+                    pointCollection = pGeometry as IPointCollection;
+                    double x = pointCollection.get_Point(0).X;
                     if ((((int)x).ToString().Length <= 6))
                     {
-                        sigarea = this.CalcEllipseArea(point, a, 0);
+                        sigarea = this.CalcEllipseArea(pointCollection, centerL, 0);
                     }
                     else if ((((int)x).ToString().Length > 6))
                     {
@@ -119,10 +118,9 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
                         catch
                         {
                             int xx = (int)x;
-                            int lenth = (int)x;
-                            dh = System.Convert.ToDecimal(xx.ToString().Substring(0, lenth.ToString().Length - 6));
+                            dh = System.Convert.ToDecimal(xx.ToString().Substring(0, xx.ToString().Length - 6));
                         }
-                        sigarea = this.CalcEllipseArea(point, a, dh);
+                        sigarea = this.CalcEllipseArea(pointCollection, centerL, dh);
                     }
                     area = area + sigarea;
                 }
