@@ -37,7 +37,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
 
         //租  计算投影正反算参数
 
-        protected decimal Pi = (decimal)3.141592653589793238462;
+        protected decimal Pi = (decimal)Math.PI;
 
 
         public GaussPrjBaseGold() { }

@@ -34,7 +34,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
 
 
 
-        protected decimal Pi = (decimal)3.141592653589793238462;
+        protected decimal Pi = (decimal)Math.PI;
 
 
         public GaussPrjBaseNew() { }
