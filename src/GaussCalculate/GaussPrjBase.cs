@@ -229,7 +229,7 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
             decimal K1 = Convert.ToDecimal(Math.Tan((double)bf));
             decimal K2 = Convert.ToDecimal(Math.Cos((double)bf)) * ParaE2 * Convert.ToDecimal(Math.Cos((double)bf));
             decimal K3 = Convert.ToDecimal(Math.Sqrt((double)((decimal)1.0 + K2)));
-            decimal K4 = Convert.ToDecimal(aRadius * aRadius / bRadius) / K3;
+            decimal K4 = aRadius * aRadius / bRadius / K3;
             decimal K5 = y1 / K4;
             decimal K6 = K3 * K1 * K3;
             decimal K7 = K1 * K1;

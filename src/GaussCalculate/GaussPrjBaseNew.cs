@@ -187,8 +187,8 @@ namespace TALDAVEL.Framework.AE.GaussCalculate
 
             for (int i = 0; i < bitsum; i++)
             {
-                this.ComputeXYGeo(ExtendMethd.RoundWithZero(System.Convert.ToDecimal(y1 + i * sig_y), 4), ExtendMethd.RoundWithZero(System.Convert.ToDecimal(x1 + i * sig_x), 4), out _y1d, out _x1d, CenterL, DH);
-                this.ComputeXYGeo(ExtendMethd.RoundWithZero(System.Convert.ToDecimal(y1 + (i + 1) * sig_y), 4), ExtendMethd.RoundWithZero(System.Convert.ToDecimal(x1 + (i + 1) * sig_x), 4), out _y2d, out _x2d, CenterL, DH);
+                this.ComputeXYGeo(ExtendMethd.RoundWithZero(y1 + i * sig_y, 4), ExtendMethd.RoundWithZero(x1 + i * sig_x, 4), out _y1d, out _x1d, CenterL, DH);
+                this.ComputeXYGeo(ExtendMethd.RoundWithZero(y1 + (i + 1) * sig_y, 4), ExtendMethd.RoundWithZero(x1 + (i + 1) * sig_x, 4), out _y2d, out _x2d, CenterL, DH);
                 _x1d = TransDegreeToArc(_x1d / 3600);
                 _y1d = TransDegreeToArc(_y1d / 3600);
                 _x2d = TransDegreeToArc(_x2d / 3600);
