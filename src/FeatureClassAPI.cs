@@ -314,8 +314,7 @@ namespace TALDAVEL.Framework.AE
                         IFeatureBuffer _FeatureBuffer = FeatureClass.CreateFeatureBuffer();
                         comReleaser.ManageLifetime(_FeatureBuffer);
 
-                        IGeometry m_geo = pFeature.ShapeCopy;
-                        _FeatureBuffer.Shape = m_geo;
+                        _FeatureBuffer.Shape = pFeature.ShapeCopy;
                         for (int i = 0; i < _FeatureBuffer.Fields.FieldCount; i++)
                         {
                             IField field1 = _FeatureBuffer.Fields.get_Field(i);
@@ -375,10 +374,10 @@ namespace TALDAVEL.Framework.AE
                         }
                     }
                     bufferCursor = FeatureClass.Insert(true);
-                    var index1 = bufferCursor.InsertFeature(_FeatureBuffer);
+                    var oid = bufferCursor.InsertFeature(_FeatureBuffer);
                     bufferCursor.Flush();
                     ComReleaser.ReleaseCOMObject(_FeatureBuffer);
-                    _Result = FeatureClass.GetFeature(Convert.ToInt32(index1));
+                    _Result = FeatureClass.GetFeature(Convert.ToInt32(oid));
                 }
                 return _Result;
             }
@@ -598,7 +597,7 @@ namespace TALDAVEL.Framework.AE
                     pField.AliasName_2 = pAliasName;
                     pField.Type_2 = pFieldType;
                     pSchemaLock.ChangeSchemaLock(esriSchemaLock.esriExclusiveSchemaLock);
-                    FeatureClass.AddField(pField as IField);
+                    FeatureClass.AddField(pField);
                 }
                 return true;
             }
