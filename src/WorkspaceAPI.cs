@@ -694,12 +694,12 @@ namespace TALDAVEL.Framework.AE
                 IFeatureWorkspace featureWorkspace = this.CurrentWorkspace as IFeatureWorkspace;
                 IEnumDatasetName pEnumDatasetName = CurrentWorkspace.get_DatasetNames(esriDatasetType.esriDTFeatureClass);
                 pEnumDatasetName.Reset();
-                IDatasetName featureClassName2 = pEnumDatasetName.Next();//featureClass
-                while (featureClassName2 != null)
+                IDatasetName datasetName = pEnumDatasetName.Next();//featureClass
+                while (datasetName != null)
                 {
-                    if (featureClassName2.Type == esriDatasetType.esriDTFeatureDataset)//要素数据集
+                    if (datasetName.Type == esriDatasetType.esriDTFeatureDataset)//要素数据集
                     {
-                        IEnumDatasetName subFeatureClasss = (featureClassName2 as IFeatureDatasetName).FeatureClassNames;
+                        IEnumDatasetName subFeatureClasss = (datasetName as IFeatureDatasetName).FeatureClassNames;
                         IDatasetName subFeatureClass = subFeatureClasss.Next();
                         while (subFeatureClass != null)
                         {
@@ -712,11 +712,11 @@ namespace TALDAVEL.Framework.AE
                         }
                     }
                     //选择出来的要素就是要素类 FileGeodatabase
-                    else if (featureClassName2.Name.Equals(featureClassName, StringComparison.CurrentCultureIgnoreCase))//要素类
+                    else if (datasetName.Name.Equals(featureClassName, StringComparison.CurrentCultureIgnoreCase))//要素类
                     {
-                        DeleteByName(featureWorkspace, featureClassName2);
+                        DeleteByName(featureWorkspace, datasetName);
                     }
-                    featureClassName2 = pEnumDatasetName.Next();
+                    datasetName = pEnumDatasetName.Next();
                 }
 
 
@@ -749,22 +749,21 @@ namespace TALDAVEL.Framework.AE
                 return false;
             }
             IEnumDatasetName pEnumDatasetName = null;
-            IDatasetName featureClassName2 = null;
+            IDatasetName datasetName = null;
             try
             {
 
-                IWorkspace wok = this.CurrentWorkspace;
-                pEnumDatasetName = wok.get_DatasetNames(esriDatasetType.esriDTFeatureClass);
+                pEnumDatasetName = this.CurrentWorkspace.get_DatasetNames(esriDatasetType.esriDTFeatureClass);
                 if (pEnumDatasetName == null)
                 {
                     return false;
                 }
                 pEnumDatasetName.Reset();
-                while ((featureClassName2 = pEnumDatasetName.Next()) != null)
+                while ((datasetName = pEnumDatasetName.Next()) != null)
                 {
-                    if (featureClassName2.Type == esriDatasetType.esriDTFeatureDataset)//要素数据集
+                    if (datasetName.Type == esriDatasetType.esriDTFeatureDataset)//要素数据集
                     {
-                        IEnumDatasetName subFeatureClasss = (featureClassName2 as IFeatureDatasetName).FeatureClassNames;
+                        IEnumDatasetName subFeatureClasss = (datasetName as IFeatureDatasetName).FeatureClassNames;
                         if (subFeatureClasss != null)
                         {
                             subFeatureClasss.Reset();
@@ -778,7 +777,7 @@ namespace TALDAVEL.Framework.AE
                             }
                         }
                     }
-                    else if (featureClassName2.Name.Equals(featureClassName))
+                    else if (datasetName.Name.Equals(featureClassName))
                     {
                         return true;
                     }
