@@ -796,29 +796,29 @@ namespace TALDAVEL.Framework.AE
             {
                 return filePath;
             }
-            FeatureClass workspace = featureClass as FeatureClass;
+            FeatureClass dataset = featureClass as FeatureClass;
             //获取当前要素类的工作空间类型（File，ArcSDE，Access）
-            switch (workspace.Workspace.Type)
+            switch (dataset.Workspace.Type)
             {
                 case esriWorkspaceType.esriFileSystemWorkspace:
                 case esriWorkspaceType.esriLocalDatabaseWorkspace:
-                    if (workspace.Category.ToLower().Replace(" ", "").Contains("shapefile"))
+                    if (dataset.Category.ToLower().Replace(" ", "").Contains("shapefile"))
                     {
-                        filePath = System.IO.Path.Combine(workspace.Workspace.PathName, workspace.Name + ".shp");
+                        filePath = System.IO.Path.Combine(dataset.Workspace.PathName, dataset.Name + ".shp");
                     }
                     else
                     {
-                        filePath = System.IO.Path.Combine(workspace.Workspace.PathName, workspace.Name);
+                        filePath = System.IO.Path.Combine(dataset.Workspace.PathName, dataset.Name);
                     }
                     break;
                 case esriWorkspaceType.esriFileDatabaseWorkspace:
                     if (featureClass.FeatureDataset != null)
                     {
-                        filePath = System.IO.Path.Combine(workspace.Workspace.PathName, featureClass.FeatureDataset.Name, workspace.Name);
+                        filePath = System.IO.Path.Combine(dataset.Workspace.PathName, featureClass.FeatureDataset.Name, dataset.Name);
                     }
                     else
                     {
-                        filePath = System.IO.Path.Combine(workspace.Workspace.PathName, workspace.Name);
+                        filePath = System.IO.Path.Combine(dataset.Workspace.PathName, dataset.Name);
                     }
 
                     break;
@@ -864,10 +864,10 @@ namespace TALDAVEL.Framework.AE
                 IPRJSpatialReferenceGEN pSpatialRef2 = (IPRJSpatialReferenceGEN)pSpatialReference2;
                 string prjString1;//prj这种方式进行比较
                 string prjString2;
-                int num1;
-                int num2;
-                pSpatialRef1.ExportSpatialReferenceToPRJ(out prjString1, out num1);
-                pSpatialRef2.ExportSpatialReferenceToPRJ(out prjString2, out num2);
+                int bytesWritten1;
+                int bytesWritten2;
+                pSpatialRef1.ExportSpatialReferenceToPRJ(out prjString1, out bytesWritten1);
+                pSpatialRef2.ExportSpatialReferenceToPRJ(out prjString2, out bytesWritten2);
                 if (prjString1.Trim() == prjString2.Trim())//重点：要考虑字符串前面，后面是否有空格。多余的tirm一下
                     return true;
                 else
@@ -891,10 +891,10 @@ namespace TALDAVEL.Framework.AE
             IPRJSpatialReferenceGEN pSpatialRef2 = (IPRJSpatialReferenceGEN)pSpatialReference2;
             string prjString1;//prj这种方式进行比较
             string prjString2;
-            int num1;
-            int num2;
-            pSpatialRef1.ExportSpatialReferenceToPRJ(out prjString1, out num1);
-            pSpatialRef2.ExportSpatialReferenceToPRJ(out prjString2, out num2);
+            int bytesWritten1;
+            int bytesWritten2;
+            pSpatialRef1.ExportSpatialReferenceToPRJ(out prjString1, out bytesWritten1);
+            pSpatialRef2.ExportSpatialReferenceToPRJ(out prjString2, out bytesWritten2);
             if (prjString1.Trim() == prjString2.Trim())//重点：要考虑字符串前面，后面是否有空格。多余的tirm一下
                 return true;
             else
@@ -936,8 +936,8 @@ namespace TALDAVEL.Framework.AE
                 else
                 {
                     prjFilePath = prjFilePath.Replace("'", "\"");
-                    int num1;
-                    pSRFty.CreateESRISpatialReference(prjFilePath, out spatialReference, out num1);
+                    int bytesRead;
+                    pSRFty.CreateESRISpatialReference(prjFilePath, out spatialReference, out bytesRead);
                 }
                 return spatialReference;
             }
@@ -1059,10 +1059,10 @@ namespace TALDAVEL.Framework.AE
                 IFeatureClassDescription featureClassDescription = new FeatureClassDescriptionClass();
                 IObjectClassDescription objectClassDescription = (IObjectClassDescription)featureClassDescription;
                 IFields requiredFields = objectClassDescription.RequiredFields;
-                int num1 = requiredFields.FindField(featureClassDescription.ShapeFieldName);
-                IField field1 = requiredFields.get_Field(num1);
+                int shapeFieldIndex = requiredFields.FindField(featureClassDescription.ShapeFieldName);
+                IField shapeField = requiredFields.get_Field(shapeFieldIndex);
                 SetField(ref requiredFields, lstEntity);
-                IGeometryDefEdit geometryDefEdit = (IGeometryDefEdit)field1.GeometryDef;
+                IGeometryDefEdit geometryDefEdit = (IGeometryDefEdit)shapeField.GeometryDef;
                 switch (FeatureType)
                 {
                     case "point":
@@ -1124,8 +1124,8 @@ namespace TALDAVEL.Framework.AE
                 IFeatureClassDescription featureClassDescription = new FeatureClassDescriptionClass();
                 IObjectClassDescription objectClassDescription = (IObjectClassDescription)featureClassDescription;
                 IFields requiredFields = objectClassDescription.RequiredFields;
-                int num1 = requiredFields.FindField(featureClassDescription.ShapeFieldName);
-                IField field = requiredFields.get_Field(num1);
+                int shapeFieldIndex = requiredFields.FindField(featureClassDescription.ShapeFieldName);
+                IField field = requiredFields.get_Field(shapeFieldIndex);
                 SetField(ref requiredFields, lstEntity);
                 IGeometryDefEdit geometryDefEdit = (IGeometryDefEdit)field.GeometryDef;
                 switch (featureClassType)
