@@ -957,8 +957,7 @@ namespace TALDAVEL.Framework.AE
             try
             {
                 ISpatialReferenceFactory2 pSRFty = new SpatialReferenceEnvironmentClass(); //创建坐标参考系统工厂
-                ISpatialReference sr = pSRFty.CreateSpatialReference(WKID);
-                return sr;
+                return pSRFty.CreateSpatialReference(WKID);
             }
             catch (Exception ex)
             {
@@ -1224,7 +1223,7 @@ namespace TALDAVEL.Framework.AE
             var maxCoordinate = (featureWorkspace as IWorkspaceProperties).get_Property(esriWorkspacePropertyGroupType.esriWorkspaceDDLPropGroup, (int)esriWorkspaceDDLPropertyType.esriWorkspaceDDLPropertyTypeMaxStorageSafeFeatureClassCoordinate);
             if (maxCoordinate.IsSupported)
             {
-                isEightByteCoords = Convert.ToBoolean((maxCoordinate.PropertyValue));
+                isEightByteCoords = Convert.ToBoolean(maxCoordinate.PropertyValue);
             }
 
             ((IControlPrecision2)spatialReference).IsHighPrecision = isEightByteCoords;
@@ -1324,7 +1323,7 @@ namespace TALDAVEL.Framework.AE
                 var maxCoordinate = (workspace as IWorkspaceProperties).get_Property(esriWorkspacePropertyGroupType.esriWorkspaceDDLPropGroup, (int)esriWorkspaceDDLPropertyType.esriWorkspaceDDLPropertyTypeMaxStorageSafeFeatureClassCoordinate);
                 if (maxCoordinate.IsSupported)
                 {
-                    isEightByteCoords = Convert.ToBoolean((maxCoordinate.PropertyValue));
+                    isEightByteCoords = Convert.ToBoolean(maxCoordinate.PropertyValue);
                 }
 
                 ((IControlPrecision2)featureFatasetSpatialRef).IsHighPrecision = isEightByteCoords;
@@ -1359,7 +1358,7 @@ namespace TALDAVEL.Framework.AE
             #region 符号相关的处理
             //Create basic symbol for feature class
             //作用：存储所有被引用的符号
-            ITextSymbol TextSymbol = (ITextSymbol)((ILabelEngineLayerProperties)clsLabelEngineLayerProperties).Symbol;
+            ITextSymbol TextSymbol = ((ILabelEngineLayerProperties)clsLabelEngineLayerProperties).Symbol;
             ISymbolCollection SymbolCollection = new SymbolCollectionClass();
             ISymbolCollection2 symbolCollection2 = (ISymbolCollection2)SymbolCollection;
             ISymbolIdentifier2 symbolID;
@@ -1586,7 +1585,7 @@ namespace TALDAVEL.Framework.AE
             try
             {
                 IXMLPersistedObject xmlpo = new XMLPersistedObjectClass();
-                xmlpo.Object = (obj);
+                xmlpo.Object = obj;
                 IXMLSerializer xmlSer = new XMLSerializerClass();
                 result = xmlSer.SaveToString(xmlpo, null, null);
             }
