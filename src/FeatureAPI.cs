@@ -117,7 +117,7 @@ namespace TALDAVEL.Framework.AE
                     line.SpatialReference = pGeo.SpatialReference;
 
                     line.PutCoords(pPntCol.get_Point(i - 1), pPntCol.get_Point(i));
-                    ISegment segment = line as ISegment;
+                    ISegment segment = line;
                     ISegmentCollection pSegCol = new PathClass();
                     object obj = Type.Missing;
                     pSegCol.AddSegment(segment, ref obj, ref obj);
@@ -614,7 +614,7 @@ namespace TALDAVEL.Framework.AE
         public static List<IPolyline> SplitLineAtPoint(IPoint pPoint, IPolyline pLine)
         {
             List<IPolyline> polylines = new List<IPolyline>();
-            IPolycurve polyline = (IPolycurve)pLine;
+            IPolycurve polyline = pLine;
 
             bool boolean;
             int newPartIndex, newSegmentIndex;
@@ -1093,9 +1093,9 @@ namespace TALDAVEL.Framework.AE
                         if (pSegCollection.get_Segment(iSeg).Length > 70)
                         {
                             int newPartCount = (int)Math.Ceiling(pSegement.Length / 70);
-                            ICurve pCurve = pSegement as ICurve;
+                            ICurve pCurve = pSegement;
                             IPointCollection pPointColl = new PolylineClass();
-                            IConstructMultipoint pNewGeo = new MultipointClass() as IConstructMultipoint;
+                            IConstructMultipoint pNewGeo = new MultipointClass();
                             pNewGeo.ConstructDivideEqual(pCurve, newPartCount);
                             pPointColl.SetPointCollection(pNewGeo as IPointCollection);
                             //更改点集合
