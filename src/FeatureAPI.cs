@@ -357,8 +357,8 @@ namespace TALDAVEL.Framework.AE
                         ITopologicalOperator topo = pPointCol.get_Point(j) as ITopologicalOperator;
                         if (topo != null)
                         {
-                            IGeometry tempBasePolygon = topo.Intersect(pPoint, pPoint.Dimension);
-                            if (tempBasePolygon != null && !tempBasePolygon.IsEmpty)
+                            IGeometry tempGeo = topo.Intersect(pPoint, pPoint.Dimension);
+                            if (tempGeo != null && !tempGeo.IsEmpty)
                             {
                                 index = j;
                                 break;
@@ -616,11 +616,11 @@ namespace TALDAVEL.Framework.AE
             List<IPolyline> polylines = new List<IPolyline>();
             IPolycurve polyline = pLine;
 
-            bool boolean;
+            bool splitHappened;
             int newPartIndex, newSegmentIndex;
 
-            polyline.SplitAtPoint(pPoint, false, true, out boolean, out newPartIndex, out newSegmentIndex);
-            if (boolean)
+            polyline.SplitAtPoint(pPoint, false, true, out splitHappened, out newPartIndex, out newSegmentIndex);
+            if (splitHappened)
             {
                 IGeometryCollection pGeometries = (IGeometryCollection)polyline;
                 for (int j = 0; j < pGeometries.GeometryCount; j++)
