@@ -711,10 +711,9 @@ namespace TALDAVEL.Framework.AE
                         {
                             pTopology.Simplify();
 
-                            IGeometry pNewGeo = pGeo;
-                            if (pNewGeo != null && !pNewGeo.IsEmpty)
+                            if (pGeo != null && !pGeo.IsEmpty)
                             {
-                                IGeometry pGeometry = pNewGeo.Envelope;
+                                IGeometry pGeometry = pGeo.Envelope;
                                 if (pGeometry != null && !pGeometry.IsEmpty)
                                 {
                                     pTopology = pGeometry as ITopologicalOperator;
