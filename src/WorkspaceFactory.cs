@@ -85,13 +85,13 @@ namespace TALDAVEL.Framework.AE
             if (pField.Type == esriFieldType.esriFieldTypeGeometry)
             {
                 var tempField = (inFields.get_Field(inFields.FindField("Shape"))) as IFieldEdit;
-                (pField as IFieldEdit).Name = "Shape";
-                (pField as IFieldEdit).Type = esriFieldType.esriFieldTypeGeometry;
+                (pField as IFieldEdit).Name_2 = "Shape";
+                (pField as IFieldEdit).Type_2 = esriFieldType.esriFieldTypeGeometry;
                 IFieldEdit pGeomFieldEdit = pField as IFieldEdit;
                 IGeometryDef gemtryDef = new GeometryDefClass();
-                (gemtryDef as IGeometryDefEdit).GeometryType = tempField.GeometryDef.GeometryType;
-                (gemtryDef as IGeometryDefEdit).SpatialReference = tempField.GeometryDef.SpatialReference;
-                pGeomFieldEdit.GeometryDef = gemtryDef;
+                (gemtryDef as IGeometryDefEdit).GeometryType_2 = tempField.GeometryDef.GeometryType;
+                (gemtryDef as IGeometryDefEdit).SpatialReference_2 = tempField.GeometryDef.SpatialReference;
+                pGeomFieldEdit.GeometryDef_2 = gemtryDef;
             }
 
             for (int i = 0; i < inFields.FieldCount; i++)
@@ -110,7 +110,7 @@ namespace TALDAVEL.Framework.AE
                         if (!pTempField.Name.ToUpper().Contains("FID") && !pTempField.Name.ToUpper().Contains("SE_ANNO_CAD_DATA") && pTempField.Type != esriFieldType.esriFieldTypeGeometry && pTempField.Name.ToUpper() != "LAST_EDITED_USER")
                         {
                             IFieldEdit fldTemp = pTempField as IFieldEdit;
-                            fldTemp.Length = pTempField.Length;
+                            fldTemp.Length_2 = pTempField.Length;
                             if (pTempField.Name.Length > 10)
                             {
                                 string temp = pTempField.Name.Substring(0, 10);
@@ -121,11 +121,11 @@ namespace TALDAVEL.Framework.AE
                                     temp = temp.Remove(10 - i_str.Length) + i_str;
                                     i_temp++;
                                 }
-                                fldTemp.Name = temp;
+                                fldTemp.Name_2 = temp;
                             }
                             else
                             {
-                                fldTemp.Name = pTempField.Name;
+                                fldTemp.Name_2 = pTempField.Name;
                             }
                             if (!fldTemp.Name.Contains("st_area") && !fldTemp.Name.Contains("st_length"))//要素类中不允许出现STArea及STLength名称
                             {

@@ -302,10 +302,6 @@ namespace ESRI.ArcGIS.Geodatabase
 
     public interface IFieldEdit : IField
     {
-        new string Name { get; set; }
-        new esriFieldType Type { get; set; }
-        new int Length { get; set; }
-        new IGeometryDef GeometryDef { get; set; }
         string Name_2 { set; }
         string AliasName_2 { set; }
         esriFieldType Type_2 { set; }
@@ -329,8 +325,6 @@ namespace ESRI.ArcGIS.Geodatabase
 
     public interface IGeometryDefEdit : IGeometryDef
     {
-        new esriGeometryType GeometryType { get; set; }
-        new ISpatialReference SpatialReference { get; set; }
         esriGeometryType GeometryType_2 { set; }
         ISpatialReference SpatialReference_2 { set; }
         bool HasZ_2 { set; }
