@@ -303,7 +303,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
                 FeatureLayerClass pfl = new FeatureLayerClass();
                 pfl.FeatureClass = outPutFeatureClass;
                 pfl.Name = outPutFeatureClass.AliasName;
-                return pfl as IFeatureLayer;
+                return pfl;
             }
             catch (Exception ex)
             {
@@ -527,17 +527,15 @@ namespace TALDAVEL.Framework.AE.GPHelper
         {
             try
             {
-                IFeatureLayer ifeaturelayer = null;
                 Geoprocessor geoprocessor = new Geoprocessor();
                 geoprocessor.OverwriteOutput = true;
-                object[] objArr = fcList;
                 string tempLcovFcname = Path.Combine(pTempGDBPath
                     , Path.GetFileNameWithoutExtension(pOutFcName));
                 Intersect tool = new Intersect();
                 IGpValueTableObject valueTable = new GpValueTableObjectClass();
                 valueTable.SetColumns(2);
-                object ofeature1 = objArr[0];
-                object ofeature2 = objArr[1];
+                object ofeature1 = fcList[0];
+                object ofeature2 = fcList[1];
                 valueTable.AddRow(ref ofeature1);
                 valueTable.AddRow(ref ofeature2);
                 tool.in_features = valueTable;
@@ -555,8 +553,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
                     // 获得失败信息
                     throw new Exception(ReturnMessages(geoprocessor));
                 }
-                ifeaturelayer = GetOutPutFeatureClass(tGeoResult);
-                return ifeaturelayer;
+                return GetOutPutFeatureClass(tGeoResult);
             }
             catch
             {
