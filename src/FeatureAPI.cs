@@ -713,7 +713,7 @@ namespace TALDAVEL.Framework.AE
 
                             if (pGeo != null && !pGeo.IsEmpty)
                             {
-                                IGeometry pGeometry = pGeo.Envelope;
+                                IGeometry pGeometry = pTopology.Buffer(buffer).Envelope;
                                 if (pGeometry != null && !pGeometry.IsEmpty)
                                 {
                                     pTopology = pGeometry as ITopologicalOperator;

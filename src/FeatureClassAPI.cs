@@ -210,7 +210,7 @@ namespace TALDAVEL.Framework.AE
                         {
                             if (!string.IsNullOrWhiteSpace(pQueryFilter.SubFields))
                             {
-                                if (pQueryFilter.SubFields.ToUpper().Contains(_Column.ColumnName.ToUpper()))
+                                if (pQueryFilter.SubFields.ToUpper().Split(',').Select(f => f.Trim()).Contains(_Column.ColumnName.ToUpper()))
                                 {
                                     pResult.Columns.Add(_Column);
                                 }
@@ -740,6 +740,7 @@ namespace TALDAVEL.Framework.AE
                     pInsert.InsertFeature(pBuffer);
                 }
                 pInsert.Flush();
+                ComReleaser.ReleaseCOMObject(pBuffer);
 
                 if (pFeaClassLoad != null)
                 {
@@ -750,7 +751,16 @@ namespace TALDAVEL.Framework.AE
             }
             catch (Exception)
             {
+                if (pFc is IFeatureClassLoad)
+                {
+                    (pFc as IFeatureClassLoad).LoadOnlyMode = false;
+                }
                 throw;
+            }
+            finally
+            {
+                ComReleaser.ReleaseCOMObject(pSearch);
+                ComReleaser.ReleaseCOMObject(pInsert);
             }
         }
 

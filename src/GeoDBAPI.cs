@@ -757,7 +757,7 @@ namespace TALDAVEL.Framework.AE
         public static void CompactAccessDB(string mdbpath)
         {
             if (!File.Exists(mdbpath)) return;
-            string sourceFileName = mdbpath.Replace(".mdb", "Copy.mdb");
+            string sourceFileName = Path.ChangeExtension(mdbpath, null) + "Copy" + Path.GetExtension(mdbpath);
             File.Copy(mdbpath, sourceFileName, true);
             if (!File.Exists(sourceFileName))
                 throw new Exception("拷贝数据库失败！");
@@ -1393,7 +1393,7 @@ namespace TALDAVEL.Framework.AE
             }
             IAnnotationLayerFactory annoLayerFactory = new FDOGraphicsLayerFactoryClass();
             IFeatureLayer featurelayer = (IFeatureLayer)annoLayerFactory.CreateAnnotationLayer(pFeatureWorkSpace, targetFeatureDataset, SHPName, geometryDef, null,
-                    AnnotateLayerPropertiesCollection, null,
+                    AnnotateLayerPropertiesCollection, globalScale,
                  SymbolCollection, false, false, false, true, overPosterProperty, "");
 
             //设置图层字段
@@ -1492,7 +1492,7 @@ namespace TALDAVEL.Framework.AE
                 IFL.FeatureClass = IFC;
             }
             catch
-            { }
+            { throw; }
             return IFL;
         }
 
@@ -1544,7 +1544,7 @@ namespace TALDAVEL.Framework.AE
                 pFC = (ws as IFeatureWorkspace).CreateFeatureClass(DataSetName, pFields, null, null, esriFeatureType.esriFTSimple, "SHAPE", "");
             }
             catch
-            { }
+            { throw; }
             return pFC;
         }
 

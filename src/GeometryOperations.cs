@@ -55,6 +55,8 @@ namespace TALDAVEL.Framework.AE
                 ITopologicalOperator curTopo = geoCopy as ITopologicalOperator;
                 for (int i = 1; i <= listFeature.Count - 1; i++)
                 {
+                    if (listFeature[i].ShapeCopy == null || listFeature[i].ShapeCopy.IsEmpty)
+                        continue;
                     geoCopy = curTopo.Union(listFeature[i].ShapeCopy);
                     curTopo = geoCopy as ITopologicalOperator;
                 }

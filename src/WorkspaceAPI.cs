@@ -88,7 +88,7 @@ namespace TALDAVEL.Framework.AE
                 string[] items = pStrConn.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string conn in items)
                 {
-                    string[] kv = conn.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] kv = conn.Split(new char[] { '=' }, 2, StringSplitOptions.RemoveEmptyEntries);
                     dicResult.Add(kv[0], kv[1]);
                 }
                 return dicResult;
@@ -169,8 +169,8 @@ namespace TALDAVEL.Framework.AE
 
                 this.StrConn = pStrConnection;
                 this.workSpaceType = pWorkspaceType;
-                Type t = Type.GetTypeFromProgID("esriDataSourcesGDB.FileGDBWorkspaceFactory");
-                object factoryObj = Activator.CreateInstance(t);
+                Type t = IsGDB && pWorkspaceType == WorkspaceTypeEnum.GDBFile ? Type.GetTypeFromProgID("esriDataSourcesGDB.FileGDBWorkspaceFactory") : null;
+                object factoryObj = t == null ? WorkspaceFactory.GetWorkspaceFactory(pWorkspaceType) : Activator.CreateInstance(t);
 
 
                 wsFactory = factoryObj as IWorkspaceFactory2;

@@ -109,7 +109,7 @@ namespace TALDAVEL.Framework.AE
                         //3、Geometry字段禁止导入
                         if (!pTempField.Name.ToUpper().Contains("FID") && !pTempField.Name.ToUpper().Contains("SE_ANNO_CAD_DATA") && pTempField.Type != esriFieldType.esriFieldTypeGeometry && pTempField.Name.ToUpper() != "LAST_EDITED_USER")
                         {
-                            IFieldEdit fldTemp = pTempField as IFieldEdit;
+                            IFieldEdit fldTemp = (pTempField as IClone).Clone() as IFieldEdit;
                             fldTemp.Length_2 = pTempField.Length;
                             if (pTempField.Name.Length > 10)
                             {
@@ -130,7 +130,7 @@ namespace TALDAVEL.Framework.AE
                             if (!fldTemp.Name.Contains("st_area") && !fldTemp.Name.Contains("st_length"))//要素类中不允许出现STArea及STLength名称
                             {
                                 fieldNameArray.Add(fldTemp.Name);
-                                esriFieldEdit.AddField(pTempField);
+                                esriFieldEdit.AddField(fldTemp);
                             }
 
 
@@ -247,7 +247,7 @@ namespace TALDAVEL.Framework.AE
             }
             catch (Exception ex)
             {
-                return null;
+                throw;
             }
             return pFeatureClass;
         }

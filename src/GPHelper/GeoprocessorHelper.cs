@@ -993,7 +993,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
                 //是否取消线分割
                 if (quxiaoxianfenge)
                 {
-                    tool.unsplit_lines = "DISSOLVE_LINES ";
+                    tool.unsplit_lines = "DISSOLVE_LINES";
                 }
                 //统计方式
                 if (paramClass.Statistics_Fields != null)
@@ -1590,7 +1590,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
             }
             catch (Exception ex)
             {
-                throw new Exception(ReturnMessages(geoprocessor));
+                throw new Exception(geoprocessor.MessageCount > 0 ? ReturnMessages(geoprocessor) : ex.Message);
             }
         }
 
@@ -1644,7 +1644,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
             }
             catch (Exception ex)
             {
-                throw new Exception(ReturnMessages(geoprocessor));
+                throw new Exception(geoprocessor.MessageCount > 0 ? ReturnMessages(geoprocessor) : ex.Message);
             }
         }
         /// <summary>
@@ -1700,7 +1700,7 @@ namespace TALDAVEL.Framework.AE.GPHelper
             }
             catch (Exception ex)
             {
-                throw new Exception(ReturnMessages(geoprocessor));
+                throw new Exception(geoprocessor.MessageCount > 0 ? ReturnMessages(geoprocessor) : ex.Message);
             }
         }
         /// <summary>

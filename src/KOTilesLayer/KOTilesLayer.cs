@@ -174,7 +174,7 @@ namespace TALDAVEL.Framework.AE
                 Display.StartDrawing(Display.hDC, 0);
                 try
                 {
-                    Graphics gc = Graphics.FromHdc(new System.IntPtr(Display.hDC));
+                    using (Graphics gc = Graphics.FromHdc(new System.IntPtr(Display.hDC)))
                     GetImage(Display.DisplayTransformation.FittedBounds, gc, Display.DisplayTransformation.ScaleRatio * 96 / Display.DisplayTransformation.Resolution);
                 }
                 finally

@@ -40,19 +40,19 @@ namespace TALDAVEL.Framework.AE.Model
             get { return length; }
             set
             {
-                this.length = value;
-                if (this.DataType == esriFieldType.esriFieldTypeString && length > 254)
+                if (this.DataType == esriFieldType.esriFieldTypeString && value > 254)
                 {
                     throw new Exception("String类型长度最大值为254");
                 }
-                if (this.DataType == esriFieldType.esriFieldTypeInteger && length > 9)
+                if (this.DataType == esriFieldType.esriFieldTypeInteger && value > 9)
                 {
                     throw new Exception("Int类型长度最大值为9");
                 }
-                if (this.DataType == esriFieldType.esriFieldTypeDouble && length > 19)
+                if (this.DataType == esriFieldType.esriFieldTypeDouble && value > 19)
                 {
                     throw new Exception("Double类型长度最大值为19");
                 }
+                this.length = value;
             }
         }
 

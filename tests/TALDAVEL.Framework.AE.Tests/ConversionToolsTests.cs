@@ -264,13 +264,13 @@ namespace TALDAVEL.Framework.AE.Tests
         }
 
         [Fact]
-        public void LineTools_ReplaceEveryErrorByGeoprocessorMessages()
+        public void LineTools_OwnErrorTextOrGeoprocessorMessages()
         {
             IFeatureLayer layer = null;
             var noOut = Assert.ThrowsAny<Exception>(() => GeoprocessorHelper.FeatureToLine(new GPParamClass { ListInFeatureClassPath = new List<string> { "x" } }, ref layer));
-            Assert.Equal("", noOut.Message);
+            Assert.Equal("请添加输出路径", noOut.Message);
             var unsplit = Assert.ThrowsAny<Exception>(() => GeoprocessorHelper.UnsplitLine(new GPParamClass { FirstFeatureClassPath = PathOf("x") }, ref layer));
-            Assert.Equal("", unsplit.Message);
+            Assert.Equal("请添加输出路径", unsplit.Message);
             var failed = Assert.ThrowsAny<Exception>(() => GeoprocessorHelper.PolygonToLine(new GPParamClass { FirstFeatureClassPath = PathOf("nothere"), OutFeatureClassPath = PathOf("o") }, ref layer));
             Assert.Contains("nothere", failed.Message);
             Assert.DoesNotContain("面转线异常", failed.Message);

@@ -6,7 +6,7 @@ using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.Geodatabase
 {
-    public class Field : IFieldEdit2
+    public class Field : IFieldEdit2, IClone
     {
         private string aliasName;
         public string Name { get; set; }
@@ -28,6 +28,8 @@ namespace ESRI.ArcGIS.Geodatabase
         public bool Required_2 { set => Required = value; }
         public object DefaultValue_2 { set => DefaultValue = value; }
         public IGeometryDef GeometryDef_2 { set => GeometryDef = value; }
+
+        public IClone Clone() => Copy();
 
         internal Field Copy()
         {

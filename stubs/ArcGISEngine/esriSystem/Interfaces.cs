@@ -33,6 +33,11 @@ namespace ESRI.ArcGIS.esriSystem
         public void Add(object element) => items.Add(element);
     }
 
+    public interface IClone
+    {
+        IClone Clone();
+    }
+
     public interface IName
     {
         object Open();
