@@ -55,9 +55,10 @@ namespace TALDAVEL.Framework.AE
                 ITopologicalOperator curTopo = geoCopy as ITopologicalOperator;
                 for (int i = 1; i <= listFeature.Count - 1; i++)
                 {
-                    if (listFeature[i].ShapeCopy == null || listFeature[i].ShapeCopy.IsEmpty)
+                    IGeometry nextShape = listFeature[i].ShapeCopy;
+                    if (nextShape == null || nextShape.IsEmpty)
                         continue;
-                    geoCopy = curTopo.Union(listFeature[i].ShapeCopy);
+                    geoCopy = curTopo.Union(nextShape);
                     curTopo = geoCopy as ITopologicalOperator;
                 }
                 geoCopy.SpatialReference = listFeature[0].Shape.SpatialReference;
